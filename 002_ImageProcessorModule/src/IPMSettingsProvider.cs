@@ -1,0 +1,9 @@
+using Mars.Common.Profiles;
+
+namespace ImageProcessorModule
+{
+    class IPMSettingsProvider : CoreSettingsProvider
+    {
+        public IPMSettingsProvider() : base("ImageProcessorModule") { }
+    }
+}

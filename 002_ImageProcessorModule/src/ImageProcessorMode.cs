@@ -1,0 +1,11 @@
+namespace ImageProcessorModule
+{
+    public enum ImageProcessorMode
+    {
+        Manual,
+        Auto,
+        SemiAuto,
+        Configuration,
+        SemiAutoStrict
+    }
+}

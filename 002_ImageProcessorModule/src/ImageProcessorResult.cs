@@ -1,0 +1,12 @@
+namespace ImageProcessorModule
+{
+    public enum ImageProcessorResult
+    {
+        Save,
+        Skip,
+        Cancel,
+        FaceNotFound,
+        FrameNotFit,
+        CloseApp
+    }
+}
