@@ -1,7 +1,6 @@
 using System.Drawing;
 using Emgu.CV;
 using Emgu.CV.Structure;
-using Mars.Capture.Configuration;
 
 namespace ImageProcessorModule
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using Emgu.CV;
 using Emgu.CV.CvEnum;
 using Emgu.CV.Structure;
-using Mars.Common.Core.Error;
 
 namespace ImageProcessorModule
 {

@@ -6,6 +6,9 @@ namespace ImageProcessorModule
         Auto,
         SemiAuto,
         Configuration,
-        SemiAutoStrict
+        SemiAutoStrict,
+        Always = Manual,
+        Never = Auto,
+        Necessary = SemiAuto
     }
 }
