@@ -37,10 +37,29 @@ namespace Mars.Common.Profiles
 
         public abstract string ModuleId { get; }
         public abstract ApplicationSettingsBase ModuleSettings { get; }
-        public abstract Action<string> ProfileChangedCallback { get; }
-        public abstract Action<string> ProfileUpdatedCallback { get; }
-        public abstract Action ProfileSavingCallback { get; }
-        public abstract Action LatestProfileModifiedCallback { get; }
+
+        /// <summary>Called with the profile's name after a profile was applied to the settings.</summary>
+        public virtual Action<string> ProfileChangedCallback
+        {
+            get { return name => { }; }
+        }
+
+        /// <summary>Called with the profile's name after the profile was updated from the settings.</summary>
+        public virtual Action<string> ProfileUpdatedCallback
+        {
+            get { return name => { }; }
+        }
+
+        /// <summary>Called before the settings are copied into a profile.</summary>
+        public virtual Action ProfileSavingCallback
+        {
+            get { return () => { }; }
+        }
+
+        public virtual Action LatestProfileModifiedCallback
+        {
+            get { return () => { }; }
+        }
 
         /// <summary>Names of the settings registered with any of the given kinds (all when none is given).</summary>
         public IEnumerable<string> GetSettingNames(params SettingsType[] types)

@@ -1,0 +1,45 @@
+namespace Mars.inPhoto.Core.Services
+{
+    /// <summary>The administrator's lock of the parameters.</summary>
+    public interface IAuthService
+    {
+        bool LockedMode { get; }
+    }
+
+    public interface IHelpService
+    {
+        void ShowHelpContent();
+        void SendErrorReport();
+    }
+
+    public interface IUpdaterService
+    {
+        void CheckUpdate(bool silent);
+    }
+
+    public interface IAboutService
+    {
+        void Show();
+    }
+
+    /// <summary>The options dialog: true when it was closed with OK.</summary>
+    public interface IOptionsService
+    {
+        bool Show();
+    }
+
+    /// <summary>The capture timer: <see cref="Start"/> waits the chosen seconds before the capture goes on.</summary>
+    public interface ITimerService
+    {
+        int Seconds { get; set; }
+        bool Enabled { get; set; }
+        void Start();
+    }
+
+    /// <summary>Tells the person in front of the camera that the picture is being taken.</summary>
+    public interface IVoiceService
+    {
+        void RunInformant();
+        void ResetInformant();
+    }
+}
