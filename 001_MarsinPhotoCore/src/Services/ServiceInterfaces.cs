@@ -6,17 +6,20 @@ namespace Mars.inPhoto.Core.Services
         bool LockedMode { get; }
     }
 
+    /// <summary>The help page shipped beside the program and the error report.</summary>
     public interface IHelpService
     {
         void ShowHelpContent();
         void SendErrorReport();
     }
 
+    /// <summary>Compares the program's version with the update description's; when silent, tells only of a newer one.</summary>
     public interface IUpdaterService
     {
         void CheckUpdate(bool silent);
     }
 
+    /// <summary>The About dialog: product name, version and maker.</summary>
     public interface IAboutService
     {
         void Show();
