@@ -73,7 +73,12 @@ namespace Mars.Common.Profiles
                 var stored = Read();
                 foreach (SettingsPropertyValue value in values)
                 {
-                    var serialized = value.SerializedValue as string;
+                    if (!value.IsDirty && !value.Deserialized)
+                    {
+                        // never read: as stored; Mono serializes an unread or default value as "", which a string setting would keep
+                        continue;
+                    }
+                    var serialized = value.UsingDefaultValue ? null : value.SerializedValue as string;
                     if (serialized == null)
                     {
                         stored.Remove(value.Name);
