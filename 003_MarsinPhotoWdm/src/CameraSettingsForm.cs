@@ -5,6 +5,7 @@ using System.Reactive.Subjects;
 using System.Windows.Forms;
 using AForge.Video.DirectShow;
 using Mars.inPhoto.Core;
+using Mars.inPhoto.Core.Services;
 using Mars.inPhoto.Core.UI;
 
 namespace Mars.inPhoto.Wdm
@@ -15,14 +16,16 @@ namespace Mars.inPhoto.Wdm
     {
         private readonly BehaviorSubject<bool> formVisible = new BehaviorSubject<bool>(false);
         private readonly ApplicationController controller;
+        private readonly IAuthService authService;
         private readonly Button btnProperties;
         private readonly Button btnFormat;
         private bool shown;
         private bool allowed = true;
 
-        public CameraSettingsForm(ApplicationController controller)
+        public CameraSettingsForm(ApplicationController controller, IAuthService authService)
         {
             this.controller = controller;
+            this.authService = authService;
             Text = "Camera settings";
             FormBorderStyle = FormBorderStyle.FixedToolWindow;
             ShowInTaskbar = false;
@@ -70,7 +73,7 @@ namespace Mars.inPhoto.Wdm
 
         public void SetLocked(bool locked)
         {
-            btnProperties.Enabled = btnFormat.Enabled = !locked;
+            btnProperties.Enabled = btnFormat.Enabled = !locked && !authService.LockedMode;
         }
 
         private void UpdateVisibility()

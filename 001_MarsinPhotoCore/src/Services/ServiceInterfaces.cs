@@ -1,9 +1,15 @@
 namespace Mars.inPhoto.Core.Services
 {
-    /// <summary>The administrator's lock of the parameters.</summary>
+    /// <summary>The administrator's lock of the parameters (kept across restarts) and the password, kept as a hash, that unlocks them.</summary>
     public interface IAuthService
     {
-        bool LockedMode { get; }
+        bool LockedMode { get; set; }
+        bool HasPassword { get; }
+
+        /// <summary>True when no password is set or the given one is it.</summary>
+        bool CheckPassword(string password);
+
+        void SetPassword(string password);
     }
 
     public interface IHelpService

@@ -15,6 +15,22 @@ namespace Mars.inPhoto.Core.UI
 
         protected void ToggleLockedMode()
         {
+            if (AuthService.LockedMode && AuthService.HasPassword)
+            {
+                var password = string.Empty;
+                if (!MessagingService.TextInputDialog(Resources.Main_UnblockParameters, Resources.Main_Password, true, ref password))
+                {
+                    return;
+                }
+                if (!AuthService.CheckPassword(password))
+                {
+                    MessagingService.Error(Resources.Main_PasswordIncorrect);
+                    return;
+                }
+            }
+            AuthService.LockedMode = !AuthService.LockedMode;
+            ApplyLockedMode();
+            UpdateInterface(!isCapturingLatest);
         }
 
         protected void ToggleBlockOnExit()
@@ -26,10 +42,35 @@ namespace Mars.inPhoto.Core.UI
 
         private void LockOnExit()
         {
+            AuthService.LockedMode = true;
         }
 
         protected void ChangePassword()
         {
+            var password = string.Empty;
+            if (AuthService.HasPassword)
+            {
+                if (!MessagingService.TextInputDialog(Resources.Main_Password, "Current password:", true, ref password))
+                {
+                    return;
+                }
+                if (!AuthService.CheckPassword(password))
+                {
+                    MessagingService.Error(Resources.Password_WrongPassword);
+                    return;
+                }
+                password = string.Empty;
+            }
+            if (!MessagingService.TextInputDialog(Resources.Main_Password, "New password:", true, ref password))
+            {
+                return;
+            }
+            if (password.Length == 0)
+            {
+                MessagingService.Error(Resources.Password_IsEmpty);
+                return;
+            }
+            AuthService.SetPassword(password);
         }
 
         protected void NewProfile()
