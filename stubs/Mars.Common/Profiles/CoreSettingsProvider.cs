@@ -73,12 +73,12 @@ namespace Mars.Common.Profiles
                 var stored = Read();
                 foreach (SettingsPropertyValue value in values)
                 {
-                    if (!value.IsDirty && !value.Deserialized)
+                    if (!value.IsDirty)
                     {
-                        // never read: as stored; Mono serializes an unread or default value as "", which a string setting would keep
+                        // Mono hands on the values never read as empty strings: they keep what is stored
                         continue;
                     }
-                    var serialized = value.UsingDefaultValue ? null : value.SerializedValue as string;
+                    var serialized = value.SerializedValue as string;
                     if (serialized == null)
                     {
                         stored.Remove(value.Name);
