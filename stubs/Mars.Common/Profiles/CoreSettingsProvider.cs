@@ -73,6 +73,11 @@ namespace Mars.Common.Profiles
                 var stored = Read();
                 foreach (SettingsPropertyValue value in values)
                 {
+                    if (!value.IsDirty)
+                    {
+                        // Mono hands on the values never read as empty strings: they keep what is stored
+                        continue;
+                    }
                     var serialized = value.SerializedValue as string;
                     if (serialized == null)
                     {
