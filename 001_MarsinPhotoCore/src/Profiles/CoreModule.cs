@@ -30,6 +30,7 @@ namespace Mars.inPhoto.Core.Profiles
             {
                 Register(builder, type, assemblies);
             }
+            builder.RegisterAssemblyTypes(assemblies).AssignableTo<Mars.Common.Options.IOptionPage>().As<Mars.Common.Options.IOptionPage>();
         }
 
         /// <summary>As the program's own interfaces it implements (not the framework's, such as a form's), keyed where it says so.</summary>
