@@ -10,6 +10,31 @@ namespace Emgu.CV.UI
 
         private IImage image;
 
+        // A focusable box (as Emgu's): a click gives it the focus, and the arrow keys reach the form's key handlers.
+        public ImageBox()
+        {
+            SetStyle(ControlStyles.Selectable, true);
+        }
+
+        protected override bool IsInputKey(Keys keyData)
+        {
+            switch (keyData & Keys.KeyCode)
+            {
+                case Keys.Left:
+                case Keys.Right:
+                case Keys.Up:
+                case Keys.Down:
+                    return true;
+            }
+            return base.IsInputKey(keyData);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            Focus();
+            base.OnMouseDown(e);
+        }
+
         /// <summary>Only stored: the box offers no menu, panning or zooming in any mode.</summary>
         public FunctionalModeOption FunctionalMode { get; set; } = FunctionalModeOption.Everything;
 
