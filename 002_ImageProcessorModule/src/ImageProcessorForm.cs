@@ -431,6 +431,7 @@ namespace ImageProcessorModule
 			{
 				// fit to image box
 				Rectangle facerect = faceRectControl.Rectangle;
+				facerect.Offset(-imageOffset.X, -imageOffset.Y);
 				facerect.X -= cropRectangle.X;
 				facerect.Y -= cropRectangle.Y;
 
