@@ -103,6 +103,7 @@ namespace Mars.inPhoto.Core.UI
             CreateButtons();
             InitTray();
             ApplySettings();
+            ListenForTwainSources();
         }
 
         #region Overridables
