@@ -8,22 +8,11 @@ namespace TwainSource
 {
     public static class Program
     {
-        /// <summary>TwainSource [-pipe name] [copy-to-file]: 0 with an image, 1 when inPhoto ended without one, 2 when it is not running.</summary>
+        /// <summary>TwainSource [copy-to-file]: 0 with an image, 1 when inPhoto ended without one, 2 when it is not running.</summary>
         public static int Main(string[] args)
         {
-            var pipeName = "inPhoto";
-            string copyTo = null;
-            for (var i = 0; i < args.Length; i++)
-            {
-                if (args[i] == "-pipe" && i + 1 < args.Length)
-                {
-                    pipeName = args[++i];
-                }
-                else
-                {
-                    copyTo = args[i];
-                }
-            }
+            const string pipeName = "inPhoto";
+            var copyTo = args.Length > 0 ? args[0] : null;
             using (var pipe = new NamedPipeClientStream(".", pipeName, PipeDirection.InOut))
             {
                 try
