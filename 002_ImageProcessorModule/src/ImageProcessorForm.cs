@@ -573,6 +573,8 @@ namespace ImageProcessorModule
 
 		private void ImageProcessorFormFormClosing(object sender, FormClosingEventArgs e)
 		{
+			imgSource.Paint -= ImgSourcePaint;
+			imgResult.Paint -= ImgResultPaint;
 			var disposables = new IDisposable[]
 			{
 				faceRectControl,
