@@ -76,6 +76,8 @@ namespace AForge.Video.DirectShow
             {
                 if (thread != null && thread.IsAlive)
                     return;
+                if (VideoResolution == null && VideoCapabilities.Length > 0)
+                    VideoResolution = VideoCapabilities[0]; // no format chosen: the device reports its default one
                 framesReceived = 0;
                 stopEvent = new ManualResetEvent(false);
                 thread = new Thread(Run) { Name = "VideoCaptureDevice " + Source, IsBackground = true };
