@@ -56,7 +56,8 @@ namespace Mars.inPhoto.Core
 
         protected CameraListBase(TimeSpan pollInterval)
         {
-            polling = Observable.Interval(pollInterval).Subscribe(_ => Poll());
+            // the first look only learns the cameras already there
+            polling = Observable.Timer(TimeSpan.Zero, pollInterval).Subscribe(_ => Poll());
         }
 
         public abstract ReadOnlyCollection<ICameraInfo> Get();
