@@ -58,7 +58,8 @@ namespace Mars.inPhoto.Core.Processing
         public static Bitmap Fit(Bitmap frame, Size bounds)
         {
             var size = bounds.Width <= 0 || bounds.Height <= 0 ? frame.Size : ResizingUtils.StretchTo(frame.Size, bounds).Size;
-            var result = new Bitmap(System.Math.Max(1, size.Width), System.Math.Max(1, size.Height), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+            // 32 bpp ARGB: libgdiplus corrupts its heap when it turns a 24 or 32 bpp RGB bitmap that was drawn on
+            var result = new Bitmap(System.Math.Max(1, size.Width), System.Math.Max(1, size.Height), System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             using (var graphics = Graphics.FromImage(result))
             {
                 graphics.InterpolationMode = InterpolationMode.Bilinear;
