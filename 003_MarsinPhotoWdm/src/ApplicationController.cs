@@ -87,6 +87,10 @@ namespace Mars.inPhoto.Wdm
 
         protected void CameraOnPlayingFinished(PlayingFinishedEventArgs eventArgs)
         {
+            if (eventArgs.Error != null)
+            {
+                DisposeCamera();
+            }
             camera = null;
             if (eventArgs.Error == null)
             {

@@ -617,6 +617,11 @@ namespace Mars.inPhoto.Core.UI
         /// <param name="action"></param>
         protected void DisconnectThenExecute(Action action)
         {
+            if (!IsCameraConnected)
+            {
+                action.Invoke();
+                return;
+            }
             this.ApplicationController.CameraConnected.ObserveOn(this.UIScheduler).Where(connected => !connected).Take(1).Subscribe(_ => action.Invoke());
             this.ApplicationController.Stop();
         }
