@@ -153,7 +153,7 @@ namespace Mars.inPhoto.Core.UI
     public class MenuItemSeparator : MenuItemAdapter
     {
         public MenuItemSeparator()
-            : base(string.Empty)
+            : base("-")
         {
         }
 
