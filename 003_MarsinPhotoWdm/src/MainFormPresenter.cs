@@ -1,5 +1,6 @@
 using System;
 using System.Reactive.Linq;
+using System.Windows.Forms;
 using Mars.inPhoto.Core.UI;
 
 namespace Mars.inPhoto.Wdm
@@ -27,6 +28,22 @@ namespace Mars.inPhoto.Wdm
         {
             base.Started();
             HandOnLiveViewSize();
+        }
+
+        /// <summary>The camera settings window comes back with the camera when it was left open.</summary>
+        protected override void CameraConnected(bool connected)
+        {
+            base.CameraConnected(connected);
+            if (connected && Core.Properties.Settings.Default.CameraSettingsVisible && IsMainFormVisible)
+            {
+                CameraSettingsUI.Show();
+            }
+        }
+
+        protected override void OnFormClosed(object sender, FormClosedEventArgs e)
+        {
+            base.OnFormClosed(sender, e);
+            Properties.Settings.Default.Save();
         }
 
         protected override void Resizing()
