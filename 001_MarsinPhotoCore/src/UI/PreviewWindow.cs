@@ -58,6 +58,8 @@ namespace Mars.inPhoto.Core.UI
                     }
                 };
                 form.VisibleChanged += (s, e) => isVisible.OnNext(form.Visible);
+                // Mono does not close owned windows with their owner: closing keeps the window's place
+                ((Form)mainForm).FormClosed += (s, e) => form.Close();
             }
             return form;
         }
