@@ -61,15 +61,17 @@ namespace Mars.inPhoto.Core.Services
             progress.Show();
             progress.BringToFront();
             progress.Refresh();
-            return new Indicator(progress);
+            return new Indicator(form, progress);
         }
 
         private class Indicator : IDisposable
         {
+            private readonly Form form;
             private ProgressForm progress;
 
-            public Indicator(ProgressForm progress)
+            public Indicator(Form form, ProgressForm progress)
             {
+                this.form = form;
                 this.progress = progress;
             }
 
@@ -77,7 +79,13 @@ namespace Mars.inPhoto.Core.Services
             {
                 if (progress != null && !progress.IsDisposed)
                 {
+                    // Mono gives the keyboard to the shown message and drops it with it: it goes back to the window
+                    var focused = progress.ContainsFocus ? form.ActiveControl : null;
                     progress.Dispose();
+                    if (focused != null)
+                    {
+                        focused.Focus();
+                    }
                 }
                 progress = null;
             }
