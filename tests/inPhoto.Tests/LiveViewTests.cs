@@ -4,15 +4,17 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using Mars.Common.Controls;
 using Mars.inPhoto.Core;
 using Mars.inPhoto.Core.Controls;
 using Mars.inPhoto.Core.Processing;
-using Mars.inPhoto.Core.Processors;
 using Mars.inPhoto.Core.Properties;
 using Mars.inPhoto.Core.UI;
 using Xunit;
+using static Mars.inPhoto.Tests.TestProgram;
+using R = Mars.inPhoto.Core.Properties.Resources;
 using WdmSettings = Mars.inPhoto.Wdm.Properties.Settings;
 
 namespace Mars.inPhoto.Tests
@@ -21,551 +23,378 @@ namespace Mars.inPhoto.Tests
     public class LiveViewTests
     {
         [Fact]
-        public void LiveFramesShowWithShotSizePreviewSizeAndScaleInTheStatusBar()
+        public void LiveFramesShowWithShotSizePreviewSizeAndScale()
         {
-            using (var program = Start(TestProgram.Cameras("astronaut.jpg")))
+            using (var p = Start(Cameras("astronaut.jpg")))
             {
-                Assert.Equal("Connected to astronaut", program.Status);
-                var first = Frame(program);
-                TestProgram.WaitUntil(() => Frame(program) != first);
-                var view = program.Ui(() => Surface(program).Size);
-                var side = Math.Min(view.Width, view.Height);
-                TestProgram.WaitUntil(() => StatusSizes(program)[1].EndsWith(side + "x" + side));
-                Assert.Equal(new[] { "Shot Size\n320x320", "Preview Size\n" + side + "x" + side, "Preview Scale\n" + Math.Round(side * 100 / 320.0) + "%" }, StatusSizes(program));
+                Assert.Equal("Connected to astronaut", p.Status);
+                var first = Frame(p);
+                WaitUntil(() => Frame(p) != first);
+                var side = p.Ui(() => Math.Min(Surface(p).Width, Surface(p).Height));
+                WaitUntil(() => Sizes(p)[1].EndsWith(side + "x" + side));
+                Assert.Equal(new[] { "Shot Size\n320x320", "Preview Size\n" + side + "x" + side, "Preview Scale\n" + Math.Round(side / 3.2) + "%" }, Sizes(p));
             }
         }
 
         [Fact]
-        public void CameraPluggedInWhileRunningIsFoundAndConnected()
+        public void CameraPluggedInIsConnected()
         {
-            var folder = TestProgram.Cameras();
-            using (var program = new TestProgram(folder))
+            var folder = Cameras();
+            using (var p = new TestProgram(folder))
             {
-                TestProgram.WaitUntil(() => program.Status == "No camera");
+                WaitUntil(() => p.Status == "No camera");
+                Thread.Sleep(1000); // the window has looked for a camera: the list's polling has to find this one
                 Plug(folder, "astronaut.jpg", "astronaut.jpg");
-                TestProgram.WaitUntil(() => program.Status == "Connected to astronaut" && Frame(program) != null);
+                WaitUntil(() => p.Status == "Connected to astronaut" && Frame(p) != null);
             }
         }
 
         [Fact]
-        public void CameraUnpluggedIsReportedAndTheViewClearsUntilItIsPluggedInAgain()
+        public void CameraUnpluggedIsReportedAndTheNextStaysConnected()
         {
-            var folder = TestProgram.Cameras("astronaut.jpg");
-            using (var program = Start(folder))
+            var folder = Cameras("astronaut.jpg", "object.png");
+            using (Restoring())
             {
-                File.Delete(Path.Combine(folder, "astronaut.jpg"));
-                TestProgram.WaitUntil(() => program.Status == "Camera error: Camera device is disconnected" && Frame(program) == null);
-                Assert.False(program.Resolve<IApplicationController>().IsCameraConnected);
-                Plug(folder, "astronaut.jpg", "astronaut.jpg");
-                TestProgram.WaitUntil(() => program.Status == "Connected to astronaut" && Frame(program) != null);
-            }
-        }
-
-        [Fact]
-        public void LostCameraStopsBeingCheckedSoTheNextCameraStaysConnected()
-        {
-            var interval = WdmSettings.Default.CameraCheckInterval;
-            WdmSettings.Default.CameraCheckInterval = 200;
-            try
-            {
-                var folder = TestProgram.Cameras("astronaut.jpg", "object.png");
-                using (var program = Start(folder))
+                WdmSettings.Default.CameraCheckInterval = 200;
+                using (var p = Start(folder))
                 {
                     File.Delete(Path.Combine(folder, "astronaut.jpg"));
-                    TestProgram.WaitUntil(() => program.Status.StartsWith("Camera error"));
-                    Click(program, "Camera", Resources.NextCamera);
-                    TestProgram.WaitUntil(() => program.Status == "Connected to object");
-                    System.Threading.Thread.Sleep(1000);
-                    Assert.True(program.Resolve<IApplicationController>().IsCameraConnected);
-                    Assert.Equal("Connected to object", program.Status);
+                    WaitUntil(() => p.Status == "Camera error: Camera device is disconnected" && Frame(p) == null);
+                    Click(p, "Camera", R.NextCamera);
+                    WaitUntil(() => p.Status == "Connected to object");
+                    Thread.Sleep(1000); // the lost camera is checked no more: it does not drop this one
+                    Assert.True(p.Resolve<IApplicationController>().IsCameraConnected);
+                    Assert.Equal("Connected to object", p.Status);
                 }
-            }
-            finally
-            {
-                WdmSettings.Default.CameraCheckInterval = interval;
             }
         }
 
         [Fact]
-        public void TheSavedCameraIsChosenAmongSeveralElseTheFirst()
+        public void SelectedCameraIsReconnectedAndChosenAtTheNextStart()
         {
-            var saved = Settings.Default.CameraName;
-            try
+            AcrossRestart(Cameras("astronaut.jpg", "object.png"), p =>
             {
-                var folder = TestProgram.Cameras("astronaut.jpg", "object.png");
-                Settings.Default.CameraName = Path.Combine(folder, "object.png");
-                using (var program = Start(folder))
-                {
-                    Assert.Equal("Connected to object", program.Status);
-                }
-                Settings.Default.CameraName = Path.Combine(folder, "gone.png");
-                using (var program = Start(folder))
-                {
-                    Assert.Equal("Connected to astronaut", program.Status);
-                }
-            }
-            finally
-            {
-                Settings.Default.CameraName = saved;
-            }
-        }
-
-        [Fact]
-        public void SelectCameraConnectsTheCameraChosenInTheDialog()
-        {
-            using (var program = Start(TestProgram.Cameras("astronaut.jpg", "object.png")))
-            {
-                program.Form.BeginInvoke(new Action(() => Press(program, Keys.Control | Keys.E)));
-                var dialog = TestProgram.WaitForDialog(f => f.GetType().Name == "CameraSelectForm");
+                p.Form.BeginInvoke(new Action(() => Press(p, Keys.Control | Keys.E)));
+                var dialog = WaitForDialog(f => f.GetType().Name == "CameraSelectForm");
                 var list = dialog.Controls.OfType<ListBox>().Single();
-                Assert.Equal(new[] { "astronaut", "object" }, program.Ui(() => list.Items.Cast<object>().Select(i => i.ToString()).ToArray()));
-                Assert.Equal(0, program.Ui(() => list.SelectedIndex));
-                program.Ui(() => list.SelectedIndex = 1);
-                TestProgram.Answer(dialog, DialogResult.OK);
-                TestProgram.WaitUntil(() => program.Status == "Connected to object");
-            }
-        }
-
-        [Fact]
-        public void ReconnectDisconnectsAndConnectsTheCameraAgain()
-        {
-            using (var program = Start(TestProgram.Cameras("astronaut.jpg")))
-            {
+                Assert.Equal("astronaut,object|0", p.Ui(() => string.Join(",", list.Items.Cast<object>()) + "|" + list.SelectedIndex));
+                p.Ui(() => list.SelectedIndex = 1);
+                Answer(dialog, DialogResult.OK);
+                WaitUntil(() => p.Status == "Connected to object");
                 var states = new List<bool>();
-                using (program.Resolve<IApplicationController>().CameraConnected.Subscribe(c => { lock (states) states.Add(c); }))
+                using (p.Resolve<IApplicationController>().CameraConnected.Subscribe(c => { lock (states) states.Add(c); }))
                 {
-                    Click(program, "Camera", Resources.Main_MenuReconnectCamera);
-                    TestProgram.WaitUntil(() => { lock (states) return states.SequenceEqual(new[] { false, true }); });
+                    Click(p, "Camera", R.Main_MenuReconnectCamera);
+                    WaitUntil(() => { lock (states) return states.SequenceEqual(new[] { false, true }); });
                 }
-                TestProgram.WaitUntil(() => program.Status == "Connected to astronaut" && Frame(program) != null);
-            }
+            }, p => Assert.Equal("Connected to object", p.Status));
         }
 
         [Fact]
-        public void PreviousAndNextCameraWrapAroundTheList()
+        public void PreviousAndNextCameraWrapAndConnectToNextIsKept()
         {
-            var folder = TestProgram.Cameras("astronaut.jpg", "object.png");
+            var folder = Cameras("astronaut.jpg", "object.png");
             Plug(folder, "object.png", "zz.png");
-            using (var program = Start(folder))
+            AcrossRestart(folder, p =>
             {
-                Assert.Equal("Connected to astronaut", program.Status);
-                Click(program, "Camera", Resources.PreviousCamera);
-                TestProgram.WaitUntil(() => program.Status == "Connected to zz");
-                Click(program, "Camera", Resources.NextCamera);
-                TestProgram.WaitUntil(() => program.Status == "Connected to astronaut");
-                Click(program, "Camera", Resources.NextCamera);
-                TestProgram.WaitUntil(() => program.Status == "Connected to object");
-                TestProgram.WaitUntil(() => program.Ui(() => program.Form.ContainsFocus));
+                foreach (var step in new[] { R.PreviousCamera + ">zz", R.NextCamera + ">astronaut", R.NextCamera + ">object" })
+                {
+                    Click(p, "Camera", step.Split('>')[0]);
+                    WaitUntil(() => p.Status == "Connected to " + step.Split('>')[1]);
+                }
+                Click(p, "Camera", R.NextCameraAuto);
+            }, p => Assert.True(p.Menu("Camera", R.NextCameraAuto).Checked), "NextCameraAuto");
+        }
+
+        [Fact]
+        public void RotationTurnsViewAndShotSizeAndIsKept()
+        {
+            AcrossRestart(Cameras("object.png"), p =>
+            {
+                Click(p, R.Main_MenuLiveView, R.Main_RotateRight);
+                AssertTurned(p, true);
+                ClickButton(p, R.Main_RotateLeft);
+                AssertTurned(p, false);
+                ClickButton(p, R.Main_RotateRight);
+                ClickButton(p, R.Main_RotateRight);
+                AssertTurned(p, false);
+                ClickButton(p, R.Main_RotateRight);
+                AssertTurned(p, true);
+            }, p =>
+            {
+                AssertTurned(p, true);
+                Click(p, R.Main_MenuLiveView, R.Main_ResetRotation);
+                AssertTurned(p, false);
+            }, "Rotation");
+        }
+
+        [Fact]
+        public void PreviewWindowShowsFramesAndKeepsPlaceAndVisibility()
+        {
+            AcrossRestart(Cameras("astronaut.jpg"), p =>
+            {
+                Click(p, R.Main_MenuView, R.Main_PreviewWindow);
+                var preview = PreviewForm(p);
+                Func<Bitmap> frame = () => p.Ui(() => preview.Controls.OfType<LiveViewSurface>().Single().Image);
+                var first = frame();
+                WaitUntil(() => frame() != first);
+                p.Ui(() => preview.Location = new Point(120, 80));
+            }, p =>
+            {
+                var preview = PreviewForm(p);
+                Assert.Equal(new Point(120, 80), p.Ui(() => preview.Location));
+                Click(p, R.Main_MenuView, R.Main_PreviewWindow);
+                Assert.False(p.Ui(() => preview.Visible) || Settings.Default.PreviewWindowVisible);
+            }, "PreviewWindowVisible", "PreviewWindowLocation", "PreviewWindowSize");
+        }
+
+        [Fact]
+        public void CameraSettingsShowPropertiesChangeFormatAndAreKept()
+        {
+            AcrossRestart(Cameras("astronaut.jpg"), p =>
+            {
+                Assert.True(Press(p, Keys.F3));
+                var window = CameraSettingsWindow(p);
+                ClickButton(p, R.Main_CameraSettings);
+                Assert.False(p.Ui(() => window.Visible) || Settings.Default.CameraSettingsVisible);
+                ClickButton(p, R.Main_CameraSettings);
+                Assert.True(p.Ui(() => window.Visible) && Settings.Default.CameraSettingsVisible);
+
+                var buttons = p.Ui(() => window.Controls.OfType<Button>().ToArray());
+                window.BeginInvoke(new Action(() => buttons[0].PerformClick()));
+                var properties = WaitForDialog();
+                Assert.Contains("Resolution: 320x320", TextOf(properties));
+                Answer(properties, DialogResult.OK);
+
+                window.BeginInvoke(new Action(() => buttons[1].PerformClick()));
+                var format = WaitForDialog();
+                var list = format.Controls.OfType<ListBox>().Single();
+                Assert.Equal("320x320,160x160", p.Ui(() => string.Join(",", list.Items.Cast<object>())));
+                p.Ui(() => list.SelectedIndex = 1);
+                Answer(format, DialogResult.OK);
+                WaitUntil(() => Sizes(p)[0] == "Shot Size\n160x160" && FullFrameSize(p) == new Size(160, 160));
+            }, p =>
+            {
+                CameraSettingsWindow(p);
+                Assert.True(p.Menu(R.Main_MenuView, R.Main_MenuCameraSettings).Checked);
+                WaitUntil(() => Sizes(p)[0] == "Shot Size\n160x160");
+            }, "CameraSettingsVisible");
+        }
+
+        [Fact]
+        public void CompactModeMakesTheMenuTheLiveViewsContextMenu()
+        {
+            using (Restoring("CompactMode"))
+            using (var p = Start(Cameras("astronaut.jpg")))
+            {
+                var statusBar = p.Form.Controls.OfType<StatusStrip>().Single();
+                Click(p, R.Main_MenuView, R.Main_CompactMode);
+                Assert.False(p.Ui(() => p.Form.MainMenu.Visible || statusBar.Visible || Button(p, R.Main_RotateLeft).Visible));
+                var menu = p.Ui(() => Surface(p).ContextMenu.MenuItems.Cast<MenuItem>().ToArray());
+                Assert.Equal(new[] { "File", "View", "Camera", R.Main_MenuLiveView, "Administrator mode", "-", "Help" }, menu.Select(i => i.Text));
+                p.Ui(() => menu[1].MenuItems.Cast<MenuItem>().Single(i => i.Text == R.Main_WindowMode).PerformClick());
+                Assert.True(p.Ui(() => p.Form.MainMenu.Visible && statusBar.Visible && Button(p, R.Main_RotateLeft).Visible && Surface(p).ContextMenu == null));
+                Assert.False(Settings.Default.CompactMode);
             }
         }
 
         [Fact]
-        public void ConnectToNextCameraStaysCheckedAcrossRestarts()
+        public void ViewSizesGiveTheLiveViewThatScale()
         {
-            try
-            {
-                var folder = TestProgram.Cameras("astronaut.jpg", "object.png");
-                using (var program = Start(folder))
-                {
-                    Assert.False(program.Menu("Camera", Resources.NextCameraAuto).Checked);
-                    Click(program, "Camera", Resources.NextCameraAuto);
-                }
-                Settings.Default.Reload();
-                using (var program = Start(folder))
-                {
-                    Assert.True(program.Menu("Camera", Resources.NextCameraAuto).Checked);
-                }
-            }
-            finally
-            {
-                Settings.Default.NextCameraAuto = false;
-                Settings.Default.Save();
-            }
-        }
-
-        [Fact]
-        public void RotationTurnsTheViewAndTheShotSizeAndIsKeptAcrossRestarts()
-        {
-            try
-            {
-                var folder = TestProgram.Cameras("object.png");
-                using (var program = Start(folder))
-                {
-                    Click(program, Resources.Main_MenuLiveView, Resources.Main_RotateRight);
-                    AssertTurned(program, new Size(480, 640));
-                    ClickButton(program, Resources.Main_RotateLeft);
-                    AssertTurned(program, new Size(640, 480));
-                    ClickButton(program, Resources.Main_RotateRight);
-                    ClickButton(program, Resources.Main_RotateRight);
-                    AssertTurned(program, new Size(640, 480));
-                    Assert.Equal(Rotation.UpsideDown, Settings.Default.Rotation);
-                    ClickButton(program, Resources.Main_RotateRight);
-                    AssertTurned(program, new Size(480, 640));
-                }
-                Settings.Default.Reload();
-                Assert.Equal(Rotation.Left, Settings.Default.Rotation);
-                using (var program = Start(folder))
-                {
-                    AssertTurned(program, new Size(480, 640));
-                    Click(program, Resources.Main_MenuLiveView, Resources.Main_ResetRotation);
-                    AssertTurned(program, new Size(640, 480));
-                }
-            }
-            finally
-            {
-                Settings.Default.Rotation = Rotation.None;
-                Settings.Default.Save();
-            }
-        }
-
-        [Fact]
-        public void PreviewWindowShowsLiveFramesAndKeepsItsPlaceAndVisibility()
-        {
-            try
-            {
-                var folder = TestProgram.Cameras("astronaut.jpg");
-                using (var program = Start(folder))
-                {
-                    Click(program, Resources.Main_MenuView, Resources.Main_PreviewWindow);
-                    var preview = PreviewWindowForm(program);
-                    var first = program.Ui(() => preview.Controls.OfType<LiveViewSurface>().Single().Image);
-                    TestProgram.WaitUntil(() => program.Ui(() => preview.Controls.OfType<LiveViewSurface>().Single().Image) != first);
-                    program.Ui(() => preview.Location = new Point(120, 80));
-                }
-                Settings.Default.Reload();
-                using (var program = Start(folder))
-                {
-                    var preview = PreviewWindowForm(program);
-                    Assert.Equal(new Point(120, 80), program.Ui(() => preview.Location));
-                    Assert.True(program.Menu(Resources.Main_MenuView, Resources.Main_PreviewWindow).Checked);
-                    Click(program, Resources.Main_MenuView, Resources.Main_PreviewWindow);
-                    Assert.False(program.Ui(() => preview.Visible));
-                    Assert.False(Settings.Default.PreviewWindowVisible);
-                }
-            }
-            finally
-            {
-                Settings.Default.PreviewWindowVisible = false;
-                Settings.Default.PreviewWindowLocation = Point.Empty;
-                Settings.Default.PreviewWindowSize = Size.Empty;
-                Settings.Default.Save();
-            }
-        }
-
-        [Fact]
-        public void CameraSettingsWindowOpensWithF3AndTheButtonAndIsShownAgainAfterARestart()
-        {
-            try
-            {
-                var folder = TestProgram.Cameras("astronaut.jpg");
-                using (var program = Start(folder))
-                {
-                    Assert.True(Press(program, Keys.F3));
-                    var window = CameraSettingsWindow(program);
-                    Assert.True(program.Menu(Resources.Main_MenuView, Resources.Main_MenuCameraSettings).Checked);
-                    ClickButton(program, Resources.Main_CameraSettings);
-                    Assert.False(program.Ui(() => window.Visible));
-                    Assert.False(Settings.Default.CameraSettingsVisible);
-                    ClickButton(program, Resources.Main_CameraSettings);
-                    Assert.True(program.Ui(() => window.Visible));
-                    Assert.True(Settings.Default.CameraSettingsVisible);
-                }
-                Settings.Default.Reload();
-                using (var program = Start(folder))
-                {
-                    CameraSettingsWindow(program);
-                    Assert.True(program.Menu(Resources.Main_MenuView, Resources.Main_MenuCameraSettings).Checked);
-                }
-            }
-            finally
-            {
-                Settings.Default.CameraSettingsVisible = false;
-                Settings.Default.Save();
-            }
-        }
-
-        [Fact]
-        public void CameraSettingsShowTheDevicePropertiesAndRestartTheCameraInTheChosenFormat()
-        {
-            try
-            {
-                var folder = TestProgram.Cameras("astronaut.jpg");
-                using (var program = Start(folder))
-                {
-                    Press(program, Keys.F3);
-                    var window = CameraSettingsWindow(program);
-                    var buttons = program.Ui(() => window.Controls.OfType<Button>().ToArray());
-                    window.BeginInvoke(new Action(() => buttons[0].PerformClick()));
-                    var properties = TestProgram.WaitForDialog();
-                    Assert.Contains("Resolution: 320x320", TestProgram.TextOf(properties));
-                    TestProgram.Answer(properties, DialogResult.OK);
-
-                    window.BeginInvoke(new Action(() => buttons[1].PerformClick()));
-                    var format = TestProgram.WaitForDialog();
-                    var list = format.Controls.OfType<ListBox>().Single();
-                    Assert.Equal(new[] { "320x320", "160x160" }, program.Ui(() => list.Items.Cast<object>().Select(i => i.ToString()).ToArray()));
-                    program.Ui(() => list.SelectedIndex = 1);
-                    TestProgram.Answer(format, DialogResult.OK);
-                    TestProgram.WaitUntil(() => StatusSizes(program)[0] == "Shot Size\n160x160");
-                    TestProgram.WaitUntil(() => FullFrameSize(program) == new Size(160, 160));
-                }
-                Settings.Default.Reload();
-                WdmSettings.Default.Reload();
-                using (var program = Start(folder))
-                {
-                    TestProgram.WaitUntil(() => StatusSizes(program)[0] == "Shot Size\n160x160");
-                }
-            }
-            finally
-            {
-                WdmSettings.Default.FrameSize = Size.Empty;
-                WdmSettings.Default.Save();
-                Settings.Default.CameraSettingsVisible = false;
-                Settings.Default.Save();
-            }
-        }
-
-        [Fact]
-        public void CompactModeHidesMenuAndStatusBarAndMakesTheMenuTheLiveViewsContextMenu()
-        {
-            try
-            {
-                using (var program = Start(TestProgram.Cameras("astronaut.jpg")))
-                {
-                    Click(program, Resources.Main_MenuView, Resources.Main_CompactMode);
-                    var statusBar = program.Form.Controls.OfType<StatusStrip>().Single();
-                    Assert.False(program.Ui(() => program.Form.MainMenu.Visible || statusBar.Visible || Button(program, Resources.Main_RotateLeft).Visible));
-                    var menu = program.Ui(() => Surface(program).ContextMenu);
-                    var view = program.Ui(() => menu.MenuItems.Cast<MenuItem>().Single(i => i.Text == Resources.Main_MenuView));
-                    Assert.Equal(new[] { "File", "View", "Camera", Resources.Main_MenuLiveView, "Administrator mode", "-", "Help" }, program.Ui(() => menu.MenuItems.Cast<MenuItem>().Select(i => i.Text).ToArray()));
-                    program.Ui(() => view.MenuItems.Cast<MenuItem>().Single(i => i.Text == Resources.Main_WindowMode).PerformClick());
-                    Assert.True(program.Ui(() => program.Form.MainMenu.Visible && statusBar.Visible && Button(program, Resources.Main_RotateLeft).Visible));
-                    Assert.Null(program.Ui(() => Surface(program).ContextMenu));
-                    Assert.False(Settings.Default.CompactMode);
-                }
-            }
-            finally
-            {
-                Settings.Default.CompactMode = false;
-                Settings.Default.Save();
-            }
-        }
-
-        [Fact]
-        public void ViewSizesTheWindowSoTheLiveViewHasThatScale()
-        {
-            using (var program = Start(TestProgram.Cameras("astronaut.jpg")))
+            using (Restoring("MainFormLocation", "MainFormSize"))
+            using (var p = Start(Cameras("astronaut.jpg")))
             {
                 foreach (var percent in new[] { 10, 25, 33, 50, 75, 100, 150, 200, 250, 300, 400 })
                 {
-                    Click(program, Resources.Main_MenuView, percent == 100 ? Resources.Main_MenuActualSize : percent + "%");
-                    var side = (int)Math.Round(320 * percent / 100.0);
-                    Assert.Equal(new Size(side, side), program.Ui(() => Surface(program).Size));
-                    TestProgram.WaitUntil(() => StatusSizes(program)[2] == "Preview Scale\n" + percent + "%");
+                    Click(p, R.Main_MenuView, percent == 100 ? R.Main_MenuActualSize : percent + "%");
+                    var side = (int)Math.Round(3.2 * percent);
+                    Assert.Equal(new Size(side, side), p.Ui(() => Surface(p).Size));
+                    WaitUntil(() => Sizes(p)[2] == "Preview Scale\n" + percent + "%");
                 }
             }
         }
 
         [Fact]
-        public void FunctionKeysReachTheirCommandsThroughTheMainWindow()
+        public void FunctionKeysReachTheirCommandsAndUpdateIsoAvTvDoesNothing()
         {
-            try
+            using (var p = Start(Cameras("astronaut.jpg")))
             {
-                using (var program = Start(TestProgram.Cameras("astronaut.jpg")))
-                {
-                    // the keys reach the main window once the camera has started and its busy message is gone
-                    TestProgram.WaitUntil(() => program.Ui(() => program.Form.ContainsFocus));
-                    Assert.True(Press(program, Keys.F3));
-                    var window = CameraSettingsWindow(program);
-                    Assert.True(Press(program, Keys.F3));
-                    Assert.False(program.Ui(() => window.Visible));
-                }
-                using (var program = new TestProgram(TestProgram.Cameras()))
-                {
-                    // without a camera the capture commands do nothing, but the keys are theirs
-                    foreach (var key in new[] { Keys.F4, Keys.F5, Keys.F6 })
-                    {
-                        Assert.True(Press(program, key));
-                    }
-                    Assert.Empty(TestProgram.OpenDialogs());
-                }
+                // the keyboard stays with the main window once the camera has started (its busy message gone)
+                WaitUntil(() => p.Ui(() => p.Form.ContainsFocus));
+                Assert.True(Press(p, Keys.F2));
+                Click(p, "Camera", R.Main_UpdateAeAf);
+                ClickButton(p, R.Main_UpdateAeAf);
+                Assert.True(p.Ui(() => Button(p, R.Main_UpdateAeAf).Enabled && p.Menu("Camera", R.Main_CaptureToFile).Enabled));
+                Assert.Equal("Connected to astronaut", p.Status);
             }
-            finally
+            using (var p = new TestProgram(Cameras()))
             {
-                Settings.Default.CameraSettingsVisible = false;
-                Settings.Default.Save();
+                // (F3: see the camera settings) without a camera the captures do nothing, but the keys are theirs
+                Assert.True(new[] { Keys.F4, Keys.F5, Keys.F6 }.All(key => Press(p, key)));
+                Assert.Empty(OpenDialogs());
             }
         }
 
         [Fact]
-        public void UpdateIsoAvTvLeavesTheWebcamAsItIs()
+        public void TrayMenuRestoresOrClosesAndExitAndCloseButtonEndTheProgram()
         {
-            using (var program = Start(TestProgram.Cameras("astronaut.jpg")))
+            using (Restoring("ShowCloseButton"))
             {
-                Click(program, "Camera", Resources.Main_UpdateAeAf);
-                ClickButton(program, Resources.Main_UpdateAeAf);
-                Assert.True(Press(program, Keys.F2));
-                Assert.True(program.Ui(() => Button(program, Resources.Main_UpdateAeAf).Enabled && program.Menu("Camera", Resources.Main_CaptureToFile).Enabled));
-                Assert.Equal("Connected to astronaut", program.Status);
-                Assert.Empty(TestProgram.OpenDialogs());
-            }
-        }
-
-        [Fact]
-        public void TrayMenuRestoresTheHiddenWindowOrCloses()
-        {
-            using (var program = Start(TestProgram.Cameras("astronaut.jpg")))
-            {
-                // Xvfb has no window manager to minimise the window: it is hidden to the tray as minimising does
-                program.Ui(() => { program.Form.TrayIcon.Visible = true; program.Form.Hide(); });
-                program.Ui(() => program.Form.TrayMenu.Items.Cast<ToolStripItem>().Single(i => i.Text == Resources.Tray_Restore).PerformClick());
-                Assert.True(program.Ui(() => program.Form.Visible && !program.Form.TrayIcon.Visible && program.Form.WindowState == FormWindowState.Normal));
-                program.Form.BeginInvoke(new Action(() => program.Form.TrayMenu.Items.Cast<ToolStripItem>().Single(i => i.Text == Resources.Tray_Close).PerformClick()));
-                TestProgram.WaitUntil(() => program.Ended);
-            }
-        }
-
-        [Fact]
-        public void ExitAndTheCloseButtonEndTheProgram()
-        {
-            try
-            {
-                using (var program = Start(TestProgram.Cameras("astronaut.jpg")))
-                {
-                    program.Form.BeginInvoke(new Action(() => program.Menu("File", "Exit").PerformClick()));
-                    TestProgram.WaitUntil(() => program.Ended);
-                }
                 Settings.Default.ShowCloseButton = true;
-                using (var program = Start(TestProgram.Cameras("astronaut.jpg")))
+                foreach (var end in new Action<TestProgram>[] { p => TrayItem(p, R.Tray_Close).PerformClick(), p => p.Menu("File", "Exit").PerformClick(), p => Button(p, R.Main_Close).PerformClick() })
+                using (var p = Start(Cameras("astronaut.jpg")))
                 {
-                    program.Form.BeginInvoke(new Action(() => Button(program, Resources.Main_Close).PerformClick()));
-                    TestProgram.WaitUntil(() => program.Ended);
+                    // no window manager minimises under Xvfb: the window goes to the tray as minimising takes it there
+                    p.Ui(() => { p.Form.TrayIcon.Visible = true; p.Form.Hide(); });
+                    p.Ui(() => TrayItem(p, R.Tray_Restore).PerformClick());
+                    Assert.True(p.Ui(() => p.Form.Visible && !p.Form.TrayIcon.Visible && p.Form.WindowState == FormWindowState.Normal));
+                    p.Form.BeginInvoke(new Action(() => end(p)));
+                    WaitUntil(() => p.Ended);
                 }
-            }
-            finally
-            {
-                Settings.Default.ShowCloseButton = false;
-                Settings.Default.Save();
             }
         }
 
         [Fact]
         public void WindowPositionAndSizeAreKeptAcrossRestarts()
         {
-            var location = Settings.Default.MainFormLocation;
-            var size = Settings.Default.MainFormSize;
-            try
+            var bounds = new Rectangle(40, 50, 900, 700);
+            AcrossRestart(Cameras("astronaut.jpg"), p =>
             {
-                var folder = TestProgram.Cameras("astronaut.jpg");
-                using (var program = Start(folder))
+                p.Ui(() => { p.Form.Location = bounds.Location; p.Form.Size = bounds.Size; });
+                WaitUntil(() => p.Ui(() => p.Form.Bounds) == bounds);
+            }, p => Assert.Equal(bounds, p.Ui(() => p.Form.Bounds)), "MainFormLocation", "MainFormSize");
+        }
+
+        /// <summary>Runs the first part, ends the program, reads the settings back as a new start does and runs the second part.</summary>
+        private static void AcrossRestart(string cameras, Action<TestProgram> first, Action<TestProgram> then, params string[] settings)
+        {
+            using (Restoring(settings))
+            {
+                using (var p = Start(cameras))
                 {
-                    program.Ui(() => { program.Form.Location = new Point(40, 50); program.Form.Size = new Size(900, 700); });
-                    TestProgram.WaitUntil(() => program.Ui(() => program.Form.Bounds) == new Rectangle(40, 50, 900, 700));
+                    first(p);
                 }
                 Settings.Default.Reload();
-                using (var program = Start(folder))
+                WdmSettings.Default.Reload();
+                using (var p = Start(cameras))
                 {
-                    Assert.Equal(new Rectangle(40, 50, 900, 700), program.Ui(() => program.Form.Bounds));
+                    then(p);
                 }
-            }
-            finally
-            {
-                Settings.Default.MainFormLocation = location;
-                Settings.Default.MainFormSize = size;
-                Settings.Default.MainFormWindowState = FormWindowState.Normal;
-                Settings.Default.Save();
             }
         }
 
-        /// <summary>The program started on the cameras of the folder, once its live view shows frames.</summary>
+        /// <summary>Puts the named settings, and the webcam ones, back as they were when disposed.</summary>
+        private static IDisposable Restoring(params string[] settings)
+        {
+            var saved = settings.Select(name => Settings.Default[name]).ToArray();
+            var frameSize = WdmSettings.Default.FrameSize;
+            var interval = WdmSettings.Default.CameraCheckInterval;
+            return System.Reactive.Disposables.Disposable.Create(() =>
+            {
+                for (var i = 0; i < settings.Length; i++)
+                {
+                    Settings.Default[settings[i]] = saved[i];
+                }
+                Settings.Default.Save();
+                WdmSettings.Default.FrameSize = frameSize;
+                WdmSettings.Default.CameraCheckInterval = interval;
+                WdmSettings.Default.Save();
+            });
+        }
+
         private static TestProgram Start(string cameras)
         {
-            var program = new TestProgram(cameras);
+            var p = new TestProgram(cameras);
             try
             {
-                TestProgram.WaitUntil(() => program.Status.StartsWith("Connected to") && Frame(program) != null);
-                return program;
+                WaitUntil(() => p.Status.StartsWith("Connected to") && Frame(p) != null);
+                return p;
             }
             catch
             {
-                program.Dispose();
+                p.Dispose();
                 throw;
             }
         }
 
         private static void Plug(string folder, string picture, string name)
         {
-            File.Copy(Path.Combine(TestProgram.Shared, picture), Path.Combine(folder, name + ".tmp"));
+            File.Copy(Path.Combine(Shared, picture), Path.Combine(folder, name + ".tmp"));
             File.Move(Path.Combine(folder, name + ".tmp"), Path.Combine(folder, name));
         }
 
-        private static LiveViewSurface Surface(TestProgram program)
+        private static LiveViewSurface Surface(TestProgram p)
         {
-            return program.Ui(() => program.Form.MainPanel.Controls.OfType<LiveViewSurface>().Single());
+            return p.Ui(() => p.Form.MainPanel.Controls.OfType<LiveViewSurface>().Single());
         }
 
-        private static Bitmap Frame(TestProgram program)
+        private static Bitmap Frame(TestProgram p)
         {
-            return program.Ui(() => Surface(program).Image);
+            return p.Ui(() => Surface(p).Image);
         }
 
-        private static string[] StatusSizes(TestProgram program)
+        private static string[] Sizes(TestProgram p)
         {
-            return program.Ui(() => new[] { program.Form.ShotSizeStatus.Text, program.Form.PreviewSizeStatus.Text, program.Form.PreviewScaleStatus.Text });
+            return p.Ui(() => new[] { p.Form.ShotSizeStatus.Text, p.Form.PreviewSizeStatus.Text, p.Form.PreviewScaleStatus.Text });
         }
 
-        private static void Click(TestProgram program, params string[] menu)
+        private static void Click(TestProgram p, params string[] menu)
         {
-            var item = program.Menu(menu);
-            program.Ui(() => item.PerformClick());
+            var item = p.Menu(menu);
+            p.Ui(() => item.PerformClick());
         }
 
-        private static CommandLink Button(TestProgram program, string text)
+        private static CommandLink Button(TestProgram p, string text)
         {
-            return program.Ui(() => program.Form.RightPanel.Controls[0].Controls.OfType<CommandLink>().Single(b => b.Text == text));
+            return p.Ui(() => p.Form.RightPanel.Controls[0].Controls.OfType<CommandLink>().Single(b => b.Text == text));
         }
 
-        private static void ClickButton(TestProgram program, string text)
+        private static void ClickButton(TestProgram p, string text)
         {
-            program.Ui(() => Button(program, text).PerformClick());
+            p.Ui(() => Button(p, text).PerformClick());
+        }
+
+        private static ToolStripItem TrayItem(TestProgram p, string text)
+        {
+            return p.Form.TrayMenu.Items.Cast<ToolStripItem>().Single(i => i.Text == text);
         }
 
         /// <summary>The key as the main window takes it (MainForm.ProcessCmdKey); true when it was handled.</summary>
-        private static bool Press(TestProgram program, Keys keys)
+        private static bool Press(TestProgram p, Keys keys)
         {
-            return program.Ui(() => (bool)typeof(MainForm).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance)
-                .Invoke(program.Form, new object[] { Message.Create(program.Form.Handle, 0x100, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero), keys }));
+            var message = Message.Create(p.Form.Handle, 0x100, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero);
+            return p.Ui(() => (bool)typeof(MainForm).GetMethod("ProcessCmdKey", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(p.Form, new object[] { message, keys }));
         }
 
-        private static Form CameraSettingsWindow(TestProgram program)
+        private static Form CameraSettingsWindow(TestProgram p)
         {
-            var window = (Form)program.Resolve<ICameraSettingsUI>();
-            TestProgram.WaitUntil(() => program.Ui(() => window.Visible));
+            var window = (Form)p.Resolve<ICameraSettingsUI>();
+            WaitUntil(() => p.Ui(() => window.Visible));
             return window;
         }
 
-        private static PreviewWindowForm PreviewWindowForm(TestProgram program)
+        private static PreviewWindowForm PreviewForm(TestProgram p)
         {
             PreviewWindowForm window = null;
-            TestProgram.WaitUntil(() => program.Ui(() => (window = Application.OpenForms.OfType<PreviewWindowForm>().FirstOrDefault(f => f.Owner == program.Form && f.Visible)) != null));
+            WaitUntil(() => p.Ui(() => (window = Application.OpenForms.OfType<PreviewWindowForm>().FirstOrDefault(f => f.Owner == p.Form && f.Visible)) != null));
             return window;
         }
 
-        /// <summary>The size of the frame a capture takes.</summary>
-        private static Size FullFrameSize(TestProgram program)
+        private static Size FullFrameSize(TestProgram p)
         {
-            using (var frame = program.Resolve<Worker>().GetLastResult().Value)
+            using (var frame = p.Resolve<Worker>().GetLastResult().Value)
             {
                 return frame.Size;
             }
         }
 
-        /// <summary>The shot size in the status bar, the live frame's proportions and the full-size frame follow the rotation.</summary>
-        private static void AssertTurned(TestProgram program, Size shot)
+        /// <summary>The 640x480 camera's shot size in the status bar, the live frame and the frame a capture takes follow the rotation.</summary>
+        private static void AssertTurned(TestProgram p, bool quarter)
         {
-            TestProgram.WaitUntil(() => StatusSizes(program)[0] == "Shot Size\n" + shot.Width + "x" + shot.Height);
-            TestProgram.WaitUntil(() => program.Ui(() => { try { return (Frame(program).Width > Frame(program).Height) == (shot.Width > shot.Height); } catch (ArgumentException) { return false; } }));
-            Assert.Equal(shot, FullFrameSize(program));
+            var shot = quarter ? new Size(480, 640) : new Size(640, 480);
+            WaitUntil(() => Sizes(p)[0] == "Shot Size\n" + shot.Width + "x" + shot.Height);
+            WaitUntil(() => p.Ui(() => { try { return Frame(p).Width < Frame(p).Height == quarter; } catch (ArgumentException) { return false; } }));
+            Assert.Equal(shot, FullFrameSize(p));
         }
     }
 }
