@@ -1,3 +1,4 @@
+// Stand-in for the vendor's Guardant dongle protection: no dongle is found here, and the strict check always refuses.
 using Mars.Common.Exceptions;
 
 namespace Mars.inPhoto.Core.Protection
