@@ -32,7 +32,7 @@ namespace Mars.inPhoto.Tests
                 WaitUntil(() => Frame(p) != first);
                 var side = p.Ui(() => Math.Min(Surface(p).Width, Surface(p).Height));
                 WaitUntil(() => Sizes(p)[1].EndsWith(side + "x" + side));
-                Assert.Equal(new[] { "Shot Size\n320x320", "Preview Size\n" + side + "x" + side, "Preview Scale\n" + Math.Round(side / 3.2) + "%" }, Sizes(p));
+                Assert.Equal(new[] { "Shot Size\n320x320", "Preview Size\n" + side + "x" + side, "Scale\n" + Math.Round(side / 3.2) + "%" }, Sizes(p));
             }
         }
 
@@ -209,7 +209,7 @@ namespace Mars.inPhoto.Tests
                     Click(p, R.Main_MenuView, percent == 100 ? R.Main_MenuActualSize : percent + "%");
                     var side = (int)Math.Round(3.2 * percent);
                     Assert.Equal(new Size(side, side), p.Ui(() => Surface(p).Size));
-                    WaitUntil(() => Sizes(p)[2] == "Preview Scale\n" + percent + "%");
+                    WaitUntil(() => Sizes(p)[2] == "Scale\n" + percent + "%");
                 }
             }
         }
