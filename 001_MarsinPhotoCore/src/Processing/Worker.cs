@@ -154,9 +154,14 @@ namespace Mars.inPhoto.Core.Processing
                 {
                     RotateProcessor.Process(preview);
                 }
+            }
+            // the face is looked for outside the lock: a capture or a setting does not wait for it
+            var face = FaceDetection ? DetectFace(preview) : Rectangle.Empty;
+            lock (syncRoot)
+            {
                 if (FaceDetection)
                 {
-                    MarkFace(preview);
+                    MarkFace(preview, face);
                 }
                 if (ExposureControl)
                 {

@@ -22,9 +22,8 @@ namespace Mars.inPhoto.Core.Processing
             });
         }
 
-        private void MarkFace(Bitmap preview)
+        private void MarkFace(Bitmap preview, Rectangle face)
         {
-            var face = DetectFace(preview);
             if (!FaceTracking || trackedFace.IsEmpty || face.IsEmpty)
             {
                 trackedFace = face;
