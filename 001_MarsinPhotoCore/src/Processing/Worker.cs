@@ -183,7 +183,12 @@ namespace Mars.inPhoto.Core.Processing
             publishedFrames.Enqueue(preview);
             if (publishedFrames.Count > KeptPreviewFrames)
             {
-                publishedFrames.Dequeue().Dispose();
+                // a live view may still be painting it: it paints under the frame's lock
+                var old = publishedFrames.Dequeue();
+                lock (old)
+                {
+                    old.Dispose();
+                }
             }
         }
 

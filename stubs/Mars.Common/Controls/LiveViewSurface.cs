@@ -54,18 +54,22 @@ namespace Mars.Common.Controls
             {
                 return;
             }
-            try
+            // the frame's owner releases it under the same lock, never while it is painted
+            lock (current)
             {
-                var bounds = ResizingUtils.StretchTo(current.Size, ClientSize);
-                e.Graphics.DrawImage(current, bounds);
-                if (overlay != null)
+                try
                 {
-                    overlay(e.Graphics, bounds);
+                    var bounds = ResizingUtils.StretchTo(current.Size, ClientSize);
+                    e.Graphics.DrawImage(current, bounds);
+                    if (overlay != null)
+                    {
+                        overlay(e.Graphics, bounds);
+                    }
                 }
-            }
-            catch (ArgumentException)
-            {
-                // the frame was released while it waited to be painted: the next one follows
+                catch (ArgumentException)
+                {
+                    // the frame was released while it waited to be painted: the next one follows
+                }
             }
         }
     }
