@@ -513,7 +513,6 @@ namespace ImageProcessorModule
 		private void BtnCancelClick(object sender, EventArgs e)
 		{
 			imageProcessor.ProcessingResult = ImageProcessorResult.Cancel;
-			DialogResult = DialogResult.Cancel;
 			Close();
 		}
 
