@@ -60,11 +60,22 @@ namespace Mars.inPhoto.Tests
                 {
                     File.Delete(Path.Combine(folder, "astronaut.jpg"));
                     WaitUntil(() => p.Status == "Camera error: Camera device is disconnected" && Frame(p) == null);
-                    Click(p, "Camera", R.NextCamera);
+                    Assert.False(p.Ui(() => p.Menu("Camera", R.NextCamera).Enabled)); // one camera left: nothing to switch to
+                    Click(p, "Camera", R.Main_MenuReconnectCamera);
                     WaitUntil(() => p.Status == "Connected to object");
                     Thread.Sleep(1000); // the lost camera is checked no more: it does not drop this one
                     Assert.True(p.Resolve<IApplicationController>().IsCameraConnected);
                     Assert.Equal("Connected to object", p.Status);
+                    // every camera gone: previous and next are off and their keys end nothing; plugged back, they come back
+                    File.Delete(Path.Combine(folder, "object.png"));
+                    WaitUntil(() => p.Status == "Camera error: Camera device is disconnected" && Frame(p) == null);
+                    Press(p, Keys.Control | Keys.PageUp);
+                    Press(p, Keys.Control | Keys.PageDown);
+                    Assert.False(p.Ui(() => p.Menu("Camera", R.PreviousCamera).Enabled || p.Menu("Camera", R.NextCamera).Enabled));
+                    Plug(folder, "astronaut.jpg", "astronaut.jpg");
+                    WaitUntil(() => p.Status == "Connected to astronaut");
+                    Plug(folder, "object.png", "object.png");
+                    WaitUntil(() => p.Ui(() => p.Menu("Camera", R.PreviousCamera).Enabled && p.Menu("Camera", R.NextCamera).Enabled));
                 }
             }
         }

@@ -23,6 +23,7 @@ namespace Mars.inPhoto.Core.UI
             this.UpdateSwitchControls();
 
             this.CameraList.CameraReady.ObserveOn(this.UIScheduler).Subscribe(_ => this.UpdateSwitchControls());
+            this.ApplicationController.CameraConnected.ObserveOn(this.UIScheduler).Subscribe(_ => this.UpdateSwitchControls());
             this.ApplicationController.CaptureCompleted.Where(_ => this.miNextCameraAuto.Checked).Where(result => result.IsSuccessful()).Subscribe(c => this.NextCamera());
 
             this.miNextCameraAuto.Checked = Settings.Default.NextCameraAuto;
