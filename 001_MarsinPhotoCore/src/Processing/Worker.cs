@@ -196,6 +196,7 @@ namespace Mars.inPhoto.Core.Processing
         {
             stopped = true;
             frameArrived.Set();
+            thread.Join();
         }
     }
 }

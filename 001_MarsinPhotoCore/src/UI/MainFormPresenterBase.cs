@@ -95,6 +95,7 @@ namespace Mars.inPhoto.Core.UI
         public Func<Processors.IBackgroundCorrectionOptions> BackgroundCorrectionOptions { get; set; }
         public ITimerService TimerService { get; set; }
         public ICameraSelector CameraSelector { get; set; }
+        public Worker Worker { get; set; }
 
         #endregion
 
@@ -335,6 +336,7 @@ namespace Mars.inPhoto.Core.UI
                 this.cameraSettingsUIstate.Dispose();
                 this.previewWindowVisible.Dispose();
                 this.ApplicationController.Stop();
+                this.Worker.Dispose();
             }
             catch
             { 
