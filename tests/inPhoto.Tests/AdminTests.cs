@@ -8,6 +8,7 @@ using ImageProcessorModule;
 using Mars.Common;
 using Mars.Common.Controls;
 using Mars.Common.Profiles;
+using Mars.inPhoto.Core.Processing;
 using Mars.inPhoto.Core.Processors;
 using Mars.inPhoto.Core.Profiles;
 using Mars.inPhoto.Core.Services;
@@ -222,12 +223,14 @@ namespace Mars.inPhoto.Tests
                 Assert.Equal(new[] { R.ProfileSelection_NoProfiles + "-", "", R.ProfileSelection_ResetProfile }, open());
 
                 SetValues("evening", Rotation.Left, 2m, Color.Green, "evening.wav");
+                CoreSettings.Default.EnableFaceDetection = false;
                 new ProfileStore(AppInfo.Information.ModulesSettings).Save("Evening");
                 CoreSettings.Default.ImagePrefix = "changed";
                 Assert.Equal(new[] { "Evening", "", R.ProfileSelection_ResetProfile }, open());
                 program.Form.BeginInvoke(new Action(() => button.ContextMenuStrip.Items[0].PerformClick()));
                 Assert.Contains(R.ProfileWasAppliedSuccessfully, Message());
                 Assert.Equal("evening", CoreSettings.Default.ImagePrefix);
+                Assert.False(program.Resolve<Worker>().FaceDetection); // the live view takes the profile's face settings up at once
                 Assert.Equal("Evening*", open()[0]);
 
                 program.Ui(() => button.ContextMenuStrip.Items[2].PerformClick());
@@ -235,6 +238,7 @@ namespace Mars.inPhoto.Tests
                 Assert.Equal(Rotation.None, CoreSettings.Default.Rotation);
                 Assert.Equal(Color.White, IpmSettings.Default.RoundedCornerBackground);
                 Assert.Equal("", VoiceSettings.Default.InformantSoundFile);
+                Assert.True(program.Resolve<Worker>().FaceTracking);
                 Assert.Equal("Evening", open()[0]);
             });
         }

@@ -286,6 +286,7 @@ namespace Mars.inPhoto.Core.UI
         {
             base.ApplySettings();
             ApplicationController.ApplyRotationSettings();
+            ApplicationController.ApplyFaceDetectionSettings();
         }
 
         #endregion
