@@ -72,6 +72,7 @@ namespace Mars.inPhoto.Tests
                     Press(p, Keys.Control | Keys.PageUp);
                     Press(p, Keys.Control | Keys.PageDown);
                     Assert.False(p.Ui(() => p.Menu("Camera", R.PreviousCamera).Enabled || p.Menu("Camera", R.NextCamera).Enabled));
+                    Thread.Sleep(2500); // the list's polling (every 2 s) sees the folder empty before a camera comes back
                     Plug(folder, "astronaut.jpg", "astronaut.jpg");
                     WaitUntil(() => p.Status == "Connected to astronaut");
                     Plug(folder, "object.png", "object.png");
