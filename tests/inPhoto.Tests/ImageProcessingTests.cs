@@ -235,11 +235,27 @@ namespace Mars.inPhoto.Tests
                 program.Form.BeginInvoke(new Action(item.PerformClick));
                 var form = Window();
                 Assert.True(On(form, () => Find<Button>(form, "btnOK").Visible && !Find<Button>(form, "btnSave").Visible));
-                Assert.Equal("640 x 480", Text(form, "lblSourceSize"));
-                On(form, () => Find<TrackBar>(form, "trackZoom").Value = 60);
+                Assert.Equal("320 x 320", Text(form, "lblSourceSize"));
+                var face = Found(form);
+                Assert.True(face.Contains(140, 70) && face.Width < 120, face.ToString()); // the portrait's face
+                On(form, () =>
+                {
+                    Find<TrackBar>(form, "trackZoom").Value = 60;
+                    form.Location = new Point(57, 83);
+                });
                 Click(form, "btnOK");
                 TestProgram.WaitUntil(() => form.IsDisposed);
                 Assert.Equal(60, IpmSettings.Default.ZoomV2);
+
+                // object mode: the object's picture and its bounding box, in the window where it was left
+                IpmSettings.Default.ImageProcessingType = ObjectImageProcessing.AlgorithmName;
+                program.Form.BeginInvoke(new Action(item.PerformClick));
+                form = Window();
+                Assert.Equal(new Point(57, 83), On(form, () => form.Location));
+                var box = Found(form);
+                Assert.True(new[] { box.Left - 210, box.Top - 130, box.Right - 441, box.Bottom - 330 }.All(d => Math.Abs(d) <= 4), box.ToString());
+                Click(form, "btnCancel");
+                TestProgram.WaitUntil(() => form.IsDisposed);
             }));
         }
 
@@ -317,6 +333,12 @@ namespace Mars.inPhoto.Tests
             var form = TestProgram.WaitForDialog(f => f is ImageProcessorForm);
             TestProgram.WaitUntil(() => On(form, () => form.ActiveControl != null && Find<Emgu.CV.UI.ImageBox>(form, "imgResult").Image != null));
             return form;
+        }
+
+        // The face (or object) the window's processor found, in the picture's pixels.
+        private static Rectangle Found(Form form)
+        {
+            return On(form, () => ((ImageProcessor)typeof(ImageProcessorForm).GetField("imageProcessor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(form)).FaceRectangle);
         }
 
         private static T Find<T>(Form form, string name) where T : Control
