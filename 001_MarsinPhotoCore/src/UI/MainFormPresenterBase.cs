@@ -301,7 +301,7 @@ namespace Mars.inPhoto.Core.UI
             InfoBarUpdater.Value.Update();
 
             this.ApplicationController.PreviewStarted.ObserveOn(UIScheduler).Subscribe(_ => this.PreviewStarted());
-            this.ApplicationController.NextPreviewFrame.ObserveOn(UIScheduler).Subscribe(this.OnNextPreviewFrame);
+            this.ApplicationController.NextPreviewFrame.ObserveOn(UIScheduler).Where(_ => IsCameraConnected).Subscribe(this.OnNextPreviewFrame);
             this.ApplicationController.ImageCaptured.ObserveOn(UIScheduler).Subscribe(this.OnImageCaptured);
             this.ApplicationController.CaptureCompleted.ObserveOn(UIScheduler).Subscribe(this.OnCaptureCompleted);
             this.ApplicationController.CameraConnected.ObserveOn(UIScheduler).Subscribe(this.CameraConnected);
