@@ -151,6 +151,7 @@ namespace Mars.inPhoto.Wdm
             started = false;
             if (!restarting)
             {
+                timer.Stop();
                 UnsubscribeFromCameraEvents();
                 PlayingFinished(this, eventArgs);
             }
@@ -230,6 +231,7 @@ namespace Mars.inPhoto.Wdm
             cameraDevice.NewFrame -= CameraDeviceOnNewFrame;
             cameraDevice.PlayingFinished -= CameraDevicePlayingFinished;
             cameraDevice.VideoSourceError -= CameraDeviceVideoSourceError;
+            cameraDevice.SnapshotFrame -= CameraDeviceSnapshotFrame;
         }
 
         public void Stop()
@@ -276,6 +278,8 @@ namespace Mars.inPhoto.Wdm
                 Stop();
                 cameraDevice.Stop();
                 cameraDevice = null;
+                timer.Elapsed -= VerifyCameraIsAlive;
+                timer.Dispose();
             }
         }
 
