@@ -91,10 +91,12 @@ namespace Mars.inPhoto.Core.Overlay
 
             if (dialog.ShowDialog() != DialogResult.OK)
             {
+                dialog.Dispose();
                 return false;
             }
             selectedItem = (OverlayItem) dialog.SelectedItem;
             selectedItem.Color = dialog.SelectedColor;
+            dialog.Dispose();
             return true;
         }
     }

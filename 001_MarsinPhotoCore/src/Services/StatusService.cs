@@ -55,23 +55,24 @@ namespace Mars.inPhoto.Core.Services
         public IDisposable Show(string message)
         {
             var form = (Form)mainForm;
+            var focused = form.ActiveControl;
             var progress = new ProgressForm { Text = message };
             form.Controls.Add(progress);
             progress.Location = new Point((form.ClientSize.Width - progress.Width) / 2, (form.ClientSize.Height - progress.Height) / 2);
             progress.Show();
             progress.BringToFront();
             progress.Refresh();
-            return new Indicator(form, progress);
+            return new Indicator(focused, progress);
         }
 
         private class Indicator : IDisposable
         {
-            private readonly Form form;
+            private readonly Control focused;
             private ProgressForm progress;
 
-            public Indicator(Form form, ProgressForm progress)
+            public Indicator(Control focused, ProgressForm progress)
             {
-                this.form = form;
+                this.focused = focused;
                 this.progress = progress;
             }
 
@@ -79,10 +80,10 @@ namespace Mars.inPhoto.Core.Services
             {
                 if (progress != null && !progress.IsDisposed)
                 {
-                    // Mono gives the keyboard to the shown message and drops it with it: it goes back to the window
-                    var focused = progress.ContainsFocus ? form.ActiveControl : null;
+                    // Mono gives the keyboard to the shown message and drops it with it: it goes back to the control that had it
+                    var refocus = progress.ContainsFocus && focused != null;
                     progress.Dispose();
-                    if (focused != null)
+                    if (refocus)
                     {
                         focused.Focus();
                     }

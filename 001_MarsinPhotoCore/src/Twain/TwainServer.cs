@@ -100,7 +100,7 @@ namespace Mars.inPhoto.Core.Twain
 
         private void Serve()
         {
-            using (var stream = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 1))
+            using (var stream = new NamedPipeServerStream(pipeName, PipeDirection.InOut, 1, PipeTransmissionMode.Byte, PipeOptions.Asynchronous))
             {
                 lock (syncRoot)
                 {

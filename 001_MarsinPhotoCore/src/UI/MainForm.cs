@@ -127,7 +127,7 @@ namespace Mars.inPhoto.Core.UI
 
         public Panel MiddlePanel
         {
-            get { return this.mainPanel; }
+            get { return this.middlePanel; }
         }
 
         public Panel BottomPanel

@@ -13,6 +13,7 @@ namespace Mars.inPhoto.Core.UI
         private readonly BehaviorSubject<bool> isVisible = new BehaviorSubject<bool>(false);
         private readonly IMainForm mainForm;
         private PreviewWindowForm form;
+        private bool mainFormClosed;
 
         public PreviewWindow(IMainForm mainForm)
         {
@@ -51,7 +52,7 @@ namespace Mars.inPhoto.Core.UI
                 form = new PreviewWindowForm { Owner = (Form)mainForm, ShowInTaskbar = false };
                 form.FormClosing += (s, e) =>
                 {
-                    if (e.CloseReason == CloseReason.UserClosing)
+                    if (e.CloseReason == CloseReason.UserClosing && !mainFormClosed)
                     {
                         e.Cancel = true;
                         form.Hide();
@@ -59,7 +60,11 @@ namespace Mars.inPhoto.Core.UI
                 };
                 form.VisibleChanged += (s, e) => isVisible.OnNext(form.Visible);
                 // Mono does not close owned windows with their owner: closing keeps the window's place
-                ((Form)mainForm).FormClosed += (s, e) => form.Close();
+                ((Form)mainForm).FormClosed += (s, e) =>
+                {
+                    mainFormClosed = true;
+                    form.Close();
+                };
             }
             return form;
         }
