@@ -16,6 +16,7 @@ namespace ImageProcessorModule
             var image1 = new Image<Gray, byte>(image.Size);
             image1.ConvertFrom(image);
             var usedRegion = FindObject(image1);
+            image1.Dispose();
             return !ObjectIsFound(usedRegion, image.Size) ? Rectangle.Empty : usedRegion;
         }
 
@@ -34,9 +35,9 @@ namespace ImageProcessorModule
 
             var pyramidImage = resizedImage.SmoothBlur(3, 3);
             var cannyImage = pyramidImage.Canny( new Gray(30), new Gray(90));
-            cannyImage = cannyImage.Dilate(1);
+            var dilatedImage = cannyImage.Dilate(1);
 
-            var contours = cannyImage.FindContours(CHAIN_APPROX_METHOD.CV_CHAIN_APPROX_SIMPLE, RETR_TYPE.CV_RETR_TREE);
+            var contours = dilatedImage.FindContours(CHAIN_APPROX_METHOD.CV_CHAIN_APPROX_SIMPLE, RETR_TYPE.CV_RETR_TREE);
 
             var best = new Rectangle();
             {
@@ -47,6 +48,11 @@ namespace ImageProcessorModule
                         best = rect;
                     contours = contours.HNext;
                 }
+            }
+            foreach (var temporaryImage in new[] { resizedImage, pyramidImage, cannyImage, dilatedImage })
+            {
+                if (temporaryImage != image)
+                    temporaryImage.Dispose();
             }
             var rectangle = best;
             if (scaleFactor < 1.0)

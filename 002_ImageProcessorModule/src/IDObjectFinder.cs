@@ -27,6 +27,7 @@ namespace ImageProcessorModule
             var faceDetect = new HaarCascade(xmlFilePath);
 
             var objectsFound = image.DetectHaarCascade(faceDetect, configuration.ScaleFactor, configuration.MinNeighbors, HAAR_DETECTION_TYPE.DO_CANNY_PRUNING, new Size(minSize, minSize));
+            faceDetect.Dispose();
             var result = new List<Rectangle>();
             if (objectsFound.Length > 0)
             {

@@ -128,7 +128,7 @@ namespace ImageProcessorModule
                         encoder.Save(ms);
                     }
                 }
-                using (var fs = new FileStream(fileName, FileMode.Open, FileAccess.Write, FileShare.None))
+                using (var fs = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None))
                 {
                     ms.Seek(0, SeekOrigin.Begin);
                     ms.CopyTo(fs);

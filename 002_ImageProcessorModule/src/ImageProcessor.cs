@@ -25,6 +25,7 @@ namespace ImageProcessorModule
         private Image<Bgr, byte> sharpedImage;
 
         private readonly string imageName;
+        private readonly ImageFormat imageFormat;
 
         private readonly IImageProcessingAlgorithm processingAlgorithm;
 
@@ -59,6 +60,7 @@ namespace ImageProcessorModule
 
             using (var image = new Bitmap(imageFileName))
             {
+                imageFormat = image.RawFormat;
                 Initialize(image);
             }
 
@@ -92,11 +94,17 @@ namespace ImageProcessorModule
             ImageAttributes attributes = new ImageAttributes();//creats image attributes
             attributes.SetColorMatrix(colorMatrix);//sets the color matrix for the image
 
-            g.DrawImage(original, new Rectangle(0, 0, original.Width,
-               original.Height), 0, 0, original.Width, original.Height,
-               GraphicsUnit.Pixel, attributes);//our picturebox image is drawn here to our graphics object(and therefore to our bitmap)
-
-            g.Dispose();//clean up
+            try
+            {
+                g.DrawImage(original, new Rectangle(0, 0, original.Width,
+                   original.Height), 0, 0, original.Width, original.Height,
+                   GraphicsUnit.Pixel, attributes);//our picturebox image is drawn here to our graphics object(and therefore to our bitmap)
+            }
+            finally
+            {
+                g.Dispose();//clean up
+                attributes.Dispose();
+            }
 
             return newBitmap;//return our grayscale image
         }
@@ -111,9 +119,18 @@ namespace ImageProcessorModule
         private void Initialize(Bitmap image)
         {
             Gamma = 1;
+            ProcessingResult = ImageProcessorResult.Save;
+            var previousImages = new[] { realImage, previewImage };
             realImage = new Image<Bgr, byte>(image);
 
-            var grayImage = new Image<Bgr, byte>(ConvertGrayscale(image));
+            var grayBitmap = ConvertGrayscale(image);
+            var grayImage = new Image<Bgr, byte>(grayBitmap);
+            grayBitmap.Dispose();
+            foreach (var previousImage in previousImages)
+            {
+                if (previousImage != null)
+                    previousImage.Dispose();
+            }
 
             var detectImage = grayImage.Clone();
 
@@ -121,6 +138,7 @@ namespace ImageProcessorModule
             if (realImage.Width > MaxImageWidth)
             {
                 var scale = MaxImageWidth / (float)realImage.Width;
+                detectImage.Dispose();
                 detectImage = grayImage.Resize(scale, Emgu.CV.CvEnum.INTER.CV_INTER_LINEAR);
                 resized = true;
             }
@@ -195,6 +213,10 @@ namespace ImageProcessorModule
             if (realImage != null)
             {
                 realImage.Dispose();
+            }
+            if (previewImage != null && previewImage != realImage)
+            {
+                previewImage.Dispose();
             }
             if (sharpedImage != null)
             {
@@ -479,9 +501,16 @@ namespace ImageProcessorModule
 
 
             GraphicsPath gp = CreateRoundRect(0, 0, imgW, imgH, roundedCornerValue);
-            g.FillRectangle(new SolidBrush(RoundedCornerBackground), 0, 0, imgW, imgH);
-            g.Clip = new Region(gp);
+            var background = new SolidBrush(RoundedCornerBackground);
+            g.FillRectangle(background, 0, 0, imgW, imgH);
+            var clip = new Region(gp);
+            g.Clip = clip;
             g.DrawImage(fromImage, 0, 0);
+
+            foreach (IDisposable disposable in new IDisposable[] { g, fromImage, background, clip, gp })
+            {
+                disposable.Dispose();
+            }
         }
 
         private void ApplyGrayscale(Image<Bgr, byte> image)
@@ -598,6 +627,7 @@ namespace ImageProcessorModule
             {
                 CvInvoke.cvFilter2D(sharpedImage, sharpedImage, kernel.Ptr, kernel.Center);
             }
+            kernel.Dispose();
 
             sharpedImage.ROI = Rectangle.Empty;
         }
@@ -656,7 +686,7 @@ namespace ImageProcessorModule
             #endregion
 
             notFit = false;
-            if (faceRect.Left < 0 || faceRect.Top < 0 || faceRect.Right >= imageSize.Width || faceRect.Bottom >= imageSize.Height)
+            if (faceRect.Left < 0 || faceRect.Top < 0 || faceRect.Right > imageSize.Width || faceRect.Bottom > imageSize.Height)
             {
                 notFit = true;
             }
@@ -753,12 +783,14 @@ namespace ImageProcessorModule
                 }
             }
 
-            File.Delete(imageName);
-
-            using (var image = new Bitmap(ProcessedImage.Bitmap))
+            using (var processedImage = ProcessedImage)
+            using (var image = new Bitmap(processedImage.Bitmap))
             {
-                image.Save(imageName);
+                image.Save(imageName + ".processed", imageFormat);
             }
+
+            File.Delete(imageName);
+            File.Move(imageName + ".processed", imageName);
 
             RestoreTags();
         }

@@ -293,6 +293,12 @@ namespace ImageProcessorModule
 		{
 			Cursor.Current = Cursors.WaitCursor;
 
+			foreach (var previousImage in new IDisposable[] { imgSource.Image, image, grayImage })
+			{
+				if (previousImage != null)
+					previousImage.Dispose();
+			}
+
 			realImage = imageProcessor.RealImage;
 			scale = ResizingUtils.CalcScale(realImage.Size, imgSource.Size);
 			image = realImage.Resize(scale, Emgu.CV.CvEnum.INTER.CV_INTER_LINEAR);
@@ -376,6 +382,7 @@ namespace ImageProcessorModule
 
 		private void ImgSourceRepaint()
 		{
+			var shownImage = imgSource.Image;
 			if (chkCropFrame.Checked)
 			{
 				var rect = cropRectangle;
@@ -392,11 +399,14 @@ namespace ImageProcessorModule
 				}
 
 				imgSource.Image = img;
-				img.Dispose();
 			}
 			else
 			{
 				imgSource.Image = image;
+			}
+			if (shownImage != null && shownImage != image && shownImage != grayImage)
+			{
+				shownImage.Dispose();
 			}
 
 			imgSource.Invalidate();
@@ -540,9 +550,10 @@ namespace ImageProcessorModule
 				return;
 			}
 
+			imageProcessor.ApplyCropRectangle = chkCropFrame.Checked;
 			if (faceRectControl != null)
 			{
-				faceRectControl.Enabled = imageProcessor.ApplyCropRectangle = chkCropFrame.Checked;
+				faceRectControl.Enabled = chkCropFrame.Checked;
 			}
 
 			var controls = new Control[]
@@ -666,8 +677,10 @@ namespace ImageProcessorModule
 				ImgSourceRepaint();
 			};
 
-			var settingsForm = new RoundCornersForm(imageProcessor, s);
-			settingsForm.ShowDialog();
+			using (var settingsForm = new RoundCornersForm(imageProcessor, s))
+			{
+				settingsForm.ShowDialog();
+			}
 		}
 
 		#endregion
@@ -688,6 +701,8 @@ namespace ImageProcessorModule
 
 		private void btnOffsetLeft_Click(object sender, EventArgs e)
 		{
+			if (faceRectControl == null)
+				return;
 			float x = GetOffsetStep(faceRectControl.Rectangle.Width);
 			var p = new PointF(-x, 0);
 			faceRectControl.OffsetRectangle(p);
@@ -695,6 +710,8 @@ namespace ImageProcessorModule
 
 		private void btnOffsetRight_Click(object sender, EventArgs e)
 		{
+			if (faceRectControl == null)
+				return;
 			float x = GetOffsetStep(faceRectControl.Rectangle.Width);
 			var p = new PointF(x, 0);
 			faceRectControl.OffsetRectangle(p);
@@ -702,6 +719,8 @@ namespace ImageProcessorModule
 
 		private void btnOffsetTop_Click(object sender, EventArgs e)
 		{
+			if (faceRectControl == null)
+				return;
 			float x = GetOffsetStep(faceRectControl.Rectangle.Height);
 			var p = new PointF(0, -x);
 			faceRectControl.OffsetRectangle(p);
@@ -709,6 +728,8 @@ namespace ImageProcessorModule
 
 		private void btnOffsetBottom_Click(object sender, EventArgs e)
 		{
+			if (faceRectControl == null)
+				return;
 			float x = GetOffsetStep(faceRectControl.Rectangle.Height);
 			var p = new PointF(0, x);
 			faceRectControl.OffsetRectangle(p);
@@ -777,7 +798,7 @@ namespace ImageProcessorModule
 
 		private void TrySave()
 		{
-			if (btnSave.Enabled)
+			if (btnSave.Visible && btnSave.Enabled)
 			{
 				BtnSaveClick(this, EventArgs.Empty);
 			}
@@ -790,12 +811,16 @@ namespace ImageProcessorModule
 
 		private void btnZoomIn_Click(object sender, EventArgs e)
 		{
+			if (faceRectControl == null)
+				return;
 			var factor = 1.0F + GetZoomRatio();
 			faceRectControl.ZoomRectangle(factor);
 		}
 
 		private void btnZoomOut_Click(object sender, EventArgs e)
 		{
+			if (faceRectControl == null)
+				return;
 			var factor = 1.0F - GetZoomRatio();
 			faceRectControl.ZoomRectangle(factor);
 		}
@@ -1541,14 +1566,16 @@ namespace ImageProcessorModule
 		private void btnRotateCCW_Click(object sender, EventArgs e)
 		{
 			imageProcessor.RotateCCW();
-			faceRectControl.Dispose();
+			if (faceRectControl != null)
+				faceRectControl.Dispose();
 			LoadImage();
 		}
 
 		private void btnRotateCW_Click(object sender, EventArgs e)
 		{
 			imageProcessor.RotateCW();
-			faceRectControl.Dispose();
+			if (faceRectControl != null)
+				faceRectControl.Dispose();
 			LoadImage();
 		}
 	}

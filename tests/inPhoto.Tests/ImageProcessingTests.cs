@@ -34,6 +34,7 @@ namespace Mars.inPhoto.Tests
                 using (var saved = new Bitmap(file))
                 {
                     Assert.Equal(new Size(116, 155), saved.Size);
+                    Assert.Equal(System.Drawing.Imaging.ImageFormat.Jpeg, saved.RawFormat); // in the working file's own format
                 }
             });
         }
@@ -128,7 +129,7 @@ namespace Mars.inPhoto.Tests
         {
             WithProgram(program =>
             {
-                var file = Picture("astronaut.jpg");
+                var file = Captured("astronaut.jpg");
                 var result = Process(program, file, ImageProcessorMode.Manual);
                 var form = Window();
                 foreach (var change in new Action[]
@@ -197,7 +198,7 @@ namespace Mars.inPhoto.Tests
         {
             WithProgram(program =>
             {
-                var file = Picture("astronaut.jpg");
+                var file = Captured("astronaut.jpg");
                 var result = Process(program, file, ImageProcessorMode.Manual);
                 var form = Window();
                 On(form, () => Find<ComboBox>(form, "cbFrameEffect").SelectedIndex = 1);
@@ -238,6 +239,7 @@ namespace Mars.inPhoto.Tests
                 Assert.Equal("320 x 320", Text(form, "lblSourceSize"));
                 var face = Found(form);
                 Assert.True(face.Contains(140, 70) && face.Width < 120, face.ToString()); // the portrait's face
+                Press(form, Keys.F2); // the hidden Save does not close the window
                 On(form, () =>
                 {
                     Find<TrackBar>(form, "trackZoom").Value = 60;
@@ -306,6 +308,15 @@ namespace Mars.inPhoto.Tests
         {
             var file = Path.Combine(TestProgram.Root, Guid.NewGuid().ToString("N") + Path.GetExtension(name));
             File.Copy(Path.Combine(TestProgram.Shared, name), file);
+            return file;
+        }
+
+        // The working file as a capture writes it: the frame saved as PNG under a random name.
+        private static string Captured(string name)
+        {
+            var file = Path.Combine(TestProgram.Root, Path.GetRandomFileName());
+            using (var frame = new Bitmap(Path.Combine(TestProgram.Shared, name)))
+                frame.Save(file, System.Drawing.Imaging.ImageFormat.Png);
             return file;
         }
 
