@@ -16,8 +16,8 @@ namespace Mars.inPhoto.Core.UI
                 return;
             }
 
-            menuCamera.Items.Add(miPrevCamera = new MenuItemAdapter(Resources.PreviousCamera, null, (s,e) => PrevCamera()) {ShortcutKeys = System.Windows.Forms.Keys.LButton | System.Windows.Forms.Keys.Space | System.Windows.Forms.Keys.Control});
-            menuCamera.Items.Add(miNextCamera = new MenuItemAdapter(Resources.NextCamera, null, (s, e) => NextCamera()) {ShortcutKeys = System.Windows.Forms.Keys.RButton | System.Windows.Forms.Keys.Space | System.Windows.Forms.Keys.Control});
+            menuCamera.Items.Add(miPrevCamera = new MenuItemAdapter(Resources.PreviousCamera, null, (s,e) => PrevCamera()) {ShortcutKeys = System.Windows.Forms.Keys.PageUp | System.Windows.Forms.Keys.Control});
+            menuCamera.Items.Add(miNextCamera = new MenuItemAdapter(Resources.NextCamera, null, (s, e) => NextCamera()) {ShortcutKeys = System.Windows.Forms.Keys.PageDown | System.Windows.Forms.Keys.Control});
             menuCamera.Items.Add(miNextCameraAuto = new MenuItemAdapter(Resources.NextCameraAuto, null, (s, e) => ToggleNextCameraAuto()));
             
             this.UpdateSwitchControls();

@@ -164,17 +164,17 @@ namespace Mars.inPhoto.Core.UI
             viewItems.Add(miWindowMode = new MenuItemAdapter(Resources.Main_WindowMode, null, (s, e) => SetCompactMode(false)) { Checked = !Settings.Default.CompactMode });
             viewItems.Add(miCompactMode = new MenuItemAdapter(Resources.Main_CompactMode, null, (s, e) => SetCompactMode(true)) { Checked = Settings.Default.CompactMode });
             menuView.Items.Add(new MenuItemSeparator());
-            menuView.Items.Add(new MenuItemAdapter("10%", null, (s, e) => SetPreviewSize(10)) { ShortcutKeys = Keys.LButton | Keys.ShiftKey | Keys.Space | Keys.Alt });
-            menuView.Items.Add(new MenuItemAdapter("25%", null, (s, e) => SetPreviewSize(25)) { ShortcutKeys = Keys.RButton | Keys.ShiftKey | Keys.Space | Keys.Alt });
-            menuView.Items.Add(new MenuItemAdapter("33%", null, (s, e) => SetPreviewSize(33)) { ShortcutKeys = Keys.LButton | Keys.RButton | Keys.ShiftKey | Keys.Space | Keys.Alt });
-            menuView.Items.Add(new MenuItemAdapter("50%", null, (s, e) => SetPreviewSize(50)) { ShortcutKeys = Keys.MButton | Keys.ShiftKey | Keys.Space | Keys.Alt });
-            menuView.Items.Add(new MenuItemAdapter("75%", null, (s, e) => SetPreviewSize(75)) { ShortcutKeys = Keys.LButton | Keys.MButton | Keys.ShiftKey | Keys.Space | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("10%", null, (s, e) => SetPreviewSize(10)) { ShortcutKeys = Keys.D1 | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("25%", null, (s, e) => SetPreviewSize(25)) { ShortcutKeys = Keys.D2 | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("33%", null, (s, e) => SetPreviewSize(33)) { ShortcutKeys = Keys.D3 | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("50%", null, (s, e) => SetPreviewSize(50)) { ShortcutKeys = Keys.D4 | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("75%", null, (s, e) => SetPreviewSize(75)) { ShortcutKeys = Keys.D5 | Keys.Alt });
             menuView.Items.Add(new MenuItemAdapter(Resources.Main_MenuActualSize, null, (s, e) => SetPreviewSize(100)) { ShortcutKeys = Keys.Multiply | Keys.Alt, ShortcutKeyDisplayString = "Alt+*" });
-            menuView.Items.Add(new MenuItemAdapter("150%", null, (s, e) => SetPreviewSize(150)) { ShortcutKeys = Keys.RButton | Keys.MButton | Keys.ShiftKey | Keys.Space | Keys.Alt });
-            menuView.Items.Add(new MenuItemAdapter("200%", null, (s, e) => SetPreviewSize(200)) { ShortcutKeys = Keys.LButton | Keys.RButton | Keys.MButton | Keys.ShiftKey | Keys.Space | Keys.Alt });
-            menuView.Items.Add(new MenuItemAdapter("250%", null, (s, e) => SetPreviewSize(250)) { ShortcutKeys = Keys.Back | Keys.ShiftKey | Keys.Space | Keys.Alt });
-            menuView.Items.Add(new MenuItemAdapter("300%", null, (s, e) => SetPreviewSize(300)) { ShortcutKeys = Keys.LButton | Keys.Back | Keys.ShiftKey | Keys.Space | Keys.Alt });
-            menuView.Items.Add(new MenuItemAdapter("400%", null, (s, e) => SetPreviewSize(400)) { ShortcutKeys = Keys.ShiftKey | Keys.Space | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("150%", null, (s, e) => SetPreviewSize(150)) { ShortcutKeys = Keys.D6 | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("200%", null, (s, e) => SetPreviewSize(200)) { ShortcutKeys = Keys.D7 | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("250%", null, (s, e) => SetPreviewSize(250)) { ShortcutKeys = Keys.D8 | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("300%", null, (s, e) => SetPreviewSize(300)) { ShortcutKeys = Keys.D9 | Keys.Alt });
+            menuView.Items.Add(new MenuItemAdapter("400%", null, (s, e) => SetPreviewSize(400)) { ShortcutKeys = Keys.D0 | Keys.Alt });
 
             menuCamera = new MenuItemAdapter(Resources.Main_MenuCamera);
             var cameraItems = menuCamera.Items;
