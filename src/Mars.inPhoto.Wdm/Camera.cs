@@ -65,14 +65,11 @@ namespace Mars.inPhoto.Wdm
                 object filter = null;
                 try
                 {
-                    try
-                    {
-                        filter = FilterInfo.CreateFilter(cameraDevice.Source);
-                    }
-                    catch (System.IO.IOException)
-                    {
-                        return false;
-                    }
+                    filter = FilterInfo.CreateFilter(cameraDevice.Source);
+                }
+                catch (System.IO.IOException)
+                {
+                    return false;
                 }
                 finally
                 {
@@ -197,10 +194,9 @@ namespace Mars.inPhoto.Wdm
 
         private void LogStarting()
         {
-            string text = FrameSize.IsEmpty
+            Log.Info(FrameSize.IsEmpty
                 ? $"Starting camera '{DisplayName}' with default resolution"
-                : $"Starting camera '{DisplayName}' with resolution {FrameSize.Format()}";
-            Log.Info(text);
+                : $"Starting camera '{DisplayName}' with resolution {FrameSize.Format()}");
         }
 
         private void LogStarted()

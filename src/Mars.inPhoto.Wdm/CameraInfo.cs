@@ -24,7 +24,7 @@ namespace Mars.inPhoto.Wdm
             try
             {
                 var cameras = new FilterInfoCollection(FilterCategory.VideoInputDevice);
-                var cameraInfos = System.Linq.Enumerable.Cast<FilterInfo>(cameras).Select(videoDevice => new CameraInfo(videoDevice));
+                var cameraInfos = cameras.Cast<FilterInfo>().Select(videoDevice => new CameraInfo(videoDevice));
                 cameraList.AddRange(cameraInfos);
             }
             catch (ApplicationException ex)
