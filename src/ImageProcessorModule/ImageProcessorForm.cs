@@ -215,8 +215,8 @@ namespace ImageProcessorModule
 			}
 
 			trackZoom.Value = imageProcessor.Zoom;
-			numVOffset.Value = (decimal)imageProcessor.VerticalOffset;
-			numHOffset.Value = (decimal)imageProcessor.HorizontalOffset;
+			numVOffset.Value = imageProcessor.VerticalOffset;
+			numHOffset.Value = imageProcessor.HorizontalOffset;
 			numWidthRatio.Value = imageProcessor.WidthRatio;
 			numHeightRatio.Value = imageProcessor.HeightRatio;
 			cbFrameEffect.SelectedIndex = imageProcessor.FrameEffect;

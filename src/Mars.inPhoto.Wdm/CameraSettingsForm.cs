@@ -87,7 +87,7 @@ namespace Mars.inPhoto.Wdm
             using (var dialog = new Form { Text = btnFormat.Text.TrimEnd('.'), FormBorderStyle = FormBorderStyle.FixedDialog, MinimizeBox = false, MaximizeBox = false, ShowInTaskbar = false, StartPosition = FormStartPosition.CenterParent, ClientSize = new Size(240, 150) })
             {
                 var list = new ListBox { Location = new Point(10, 10), Size = new Size(220, 96) };
-                list.Items.AddRange(device.VideoCapabilities.Select(c => (object)new FormatItem(c)).ToArray());
+                list.Items.AddRange(device.VideoCapabilities.Select(c => new FormatItem(c)).ToArray());
                 list.SelectedIndex = Array.IndexOf(device.VideoCapabilities, device.VideoResolution);
                 var ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(74, 114) };
                 var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(155, 114) };
