@@ -13,10 +13,10 @@ namespace ImageProcessorModule
 
         public static Rectangle FindObject(Image<Bgr, byte> image)
         {
-            var image1 = new Image<Gray, byte>(image.Size);
-            image1.ConvertFrom(image);
-            var usedRegion = FindObject(image1);
-            image1.Dispose();
+            var grayImage = new Image<Gray, byte>(image.Size);
+            grayImage.ConvertFrom(image);
+            var usedRegion = FindObject(grayImage);
+            grayImage.Dispose();
             return !ObjectIsFound(usedRegion, image.Size) ? Rectangle.Empty : usedRegion;
         }
 

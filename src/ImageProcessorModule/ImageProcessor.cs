@@ -528,24 +528,24 @@ namespace ImageProcessorModule
 
         public static GraphicsPath CreateRoundRect(int x, int y, int width, int height, int radius)
         {
-            int l = x + width;
-            int b = y + height;
-            int right = l - radius;
-            int bottom = b - radius;
+            int rightEdge = x + width;
+            int bottomEdge = y + height;
+            int right = rightEdge - radius;
+            int bottom = bottomEdge - radius;
             int left = x + radius;
             int top = y + radius;
             int diameter = radius * 2;
-            int diameterAdd = l - diameter;
-            int diameterBottom = b - diameter;
+            int rightArcX = rightEdge - diameter;
+            int bottomArcY = bottomEdge - diameter;
             GraphicsPath gp = new GraphicsPath();
             gp.StartFigure();
             gp.AddArc(x, y, diameter, diameter, 180, 90);
             gp.AddLine(left, y, right, y);
-            gp.AddArc(diameterAdd, y, diameter, diameter, 270, 90);
-            gp.AddLine(l, top, l, bottom);
-            gp.AddArc(diameterAdd, diameterBottom, diameter, diameter, 0, 90);
-            gp.AddLine(right, b, left, b);
-            gp.AddArc(x, diameterBottom, diameter, diameter, 90, 90);
+            gp.AddArc(rightArcX, y, diameter, diameter, 270, 90);
+            gp.AddLine(rightEdge, top, rightEdge, bottom);
+            gp.AddArc(rightArcX, bottomArcY, diameter, diameter, 0, 90);
+            gp.AddLine(right, bottomEdge, left, bottomEdge);
+            gp.AddArc(x, bottomArcY, diameter, diameter, 90, 90);
             gp.AddLine(x, bottom, x, top);
             gp.CloseFigure();
             return gp;

@@ -671,13 +671,13 @@ namespace ImageProcessorModule
 
 		private void BtnFrameEffectSettingsClick(object sender, EventArgs e)
 		{
-			EventHandler s = (obj, args) =>
+			EventHandler changed = (obj, args) =>
 			{
 				DrawResult();
 				ImgSourceRepaint();
 			};
 
-			using (var settingsForm = new RoundCornersForm(imageProcessor, s))
+			using (var settingsForm = new RoundCornersForm(imageProcessor, changed))
 			{
 				settingsForm.ShowDialog();
 			}
