@@ -45,7 +45,7 @@ namespace Mars.inPhoto.Core.UI
             item.Checked = true;
 
             this.TimerService.Seconds = timerSeconds;
-            this.TimerService.Enabled = timerSeconds != 0;
+            this.TimerService.Enabled = timerSeconds != TimerOff;
         }
     }
 }
